@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace MediaPlayer
+{
+    public partial class App : Application
+    {
+    }
+}

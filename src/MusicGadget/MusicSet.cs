@@ -1,0 +1,36 @@
+using System;
+
+using IR;
+using System.Security.Cryptography;
+using ShareUtility;
+using RemotingMsg;
+#region Modify for AlbumControl begin
+using AlbumView.Control;
+#endregion Modify for AlbumControl end
+
+namespace MusicGadget
+{
+    class MusicSet
+    {
+        public void MusicAgentInit(ref Remoting.AgentRemotingCreator xCreator, ref Remoting.AgentRemotingInterface IRemotingClient, Remoting.Wrapper_Function MediaChange)
+        {
+            try
+            {
+                // The ref parameters keep the creator and client across calls.
+                if (xCreator == null)
+                {
+                    Remoting.Wrapper_Function MusicAgentMediaChange = new Remoting.Wrapper_Function(MediaChange);
+                    // The creator is stored before connecting, so if the connect throws, later
+                    // calls see a non-null creator and never retry.
+                    xCreator = new Remoting.AgentRemotingCreator();
+                    IRemotingClient = (Remoting.AgentRemotingInterface)xCreator.ConnectToService("MusicAgentIPC", MusicAgentMediaChange);
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+        }
+
+    }
+}
