@@ -13,11 +13,9 @@ namespace MP3TagEditor
         public void UpdateNowPlayingInfo(TagLib.File tagFile)
         {
             SetTitle(tagFile.Tag.Title ?? "Unknown Title");
-            // With no performers the join gives an empty string, so the artist line is left blank.
-            SetArtist(string.Join(", ", tagFile.Tag.Performers) ?? "Unknown Artist");
+            SetArtist(tagFile.Tag.Performers.Length > 0 ? string.Join(", ", tagFile.Tag.Performers) : "Unknown Artist");
             SetAlbum(tagFile.Tag.Album ?? "Unknown Album");
-            // Year is an unsigned number, so a missing year is shown as "0".
-            SetYear(tagFile.Tag.Year.ToString() ?? "Unknown Year");
+            SetYear(tagFile.Tag.Year > 0 ? tagFile.Tag.Year.ToString() : "Unknown Year");
         }
 
         public void SetTitle(string title)
