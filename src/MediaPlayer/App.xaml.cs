@@ -4,5 +4,10 @@ namespace MediaPlayer
 {
     public partial class App : Application
     {
+        public App()
+        {
+            Startup += (sender, e) => RootVisual = new Page();
+            InitializeComponent();
+        }
     }
 }

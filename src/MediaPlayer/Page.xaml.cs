@@ -60,6 +60,10 @@ namespace MediaPlayer
 
             spPlayer.MouseEnter += new MouseEventHandler(myPlayer_MouseEnter);
             spPlayer.MouseLeave += new MouseEventHandler(myPlayer_MouseLeave);
+            // The slider's thumb and track mark the button events handled, so the seek handlers
+            // ask for handled events too.
+            sliderPosition.AddHandler(MouseLeftButtonDownEvent, new MouseButtonEventHandler(sliderPosition_MouseLeftButtonDown), true);
+            sliderPosition.AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(sliderPosition_MouseLeftButtonUp), true);
         }
 
         //===============================
