@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using ctlMusicSelect.MusicSelect;
 using WMPLib;
 using iTunesLib;
 using System.Windows.Threading;

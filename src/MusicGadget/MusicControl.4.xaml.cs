@@ -11,14 +11,11 @@ using System.Windows.Threading;
 using System.Windows.Interop;
 using System.Threading;
 using Remoting;
-using musicSelectBar_selectBox;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Media3D;
 using MTGesture;
-using ShareUtility;
 using Microsoft.Win32;
 using System.ComponentModel;
-using ImageLoadByThread;
 using WMPLib;
 using AlbumControlLibrary;
 
@@ -440,7 +437,7 @@ namespace MusicGadget
                 while (i != xMusicAlbum.Length);
                 if (i == xMusicAlbum.Length)
                 {
-                    for (int j = xMusicAlbum.Length - 1; j > 0; j--)
+                    for (int j = xMusicAlbum.Length - 1; j >= 0; j--)
                     {
                         if (xMusicAlbum[j].AlbumInfo.AlbumID == (byte)MusicAlbumType.Normal)
                         {

@@ -1158,7 +1158,7 @@ namespace MusicGadget
                 {
                     if (iNumAlbumOutside + 1 <= 15)
                     {
-                        if (sCurrentGUID != null || sCurrentGUID != "")
+                        if (sCurrentGUID != null && sCurrentGUID != "")
                         {
                             IRemotingClient.AlbumDragOutAgentChanged(sCurrentGUID);
                             xCurrentGUID = sCurrentGUID;

@@ -1256,7 +1256,6 @@ namespace MusicGadget
             }
             catch (Exception)
             {
-                GetAlbumArtMutex.ReleaseMutex();
             }
             GetAlbumArtMutex.ReleaseMutex();
         }

@@ -16,8 +16,9 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using AlbumControlLibrary;
-using AlbumXML;
-using PlayerSettingXML;
+using MusicSelectBarControl;
+using static MusicGadget.AlbumXML;
+using static MusicGadget.PlayerSettingXML;
 using ShareUtilityLib;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,11 +1,7 @@
 using System;
 
-using IR;
 using System.Security.Cryptography;
-using ShareUtility;
-using RemotingMsg;
 #region Modify for AlbumControl begin
-using AlbumView.Control;
 #endregion Modify for AlbumControl end
 
 namespace MusicGadget

@@ -2,7 +2,6 @@ namespace MusicGadget
 {
     using System;
     using AlbumControlLibrary;
-    using MTGestureUtility;
 
     public delegate void UpdateTimeProgressDelegate(object msg);
     public delegate void MediaChangeDelegate(string Info, bool bGetDropOneSong);

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting;
+using Remoting;
+using Xunit;
+
+namespace Tests.MusicAgent
+{
+    /// <summary>
+    /// Each test starts the agent stand-in on its own IPC port and on a library of two playlists
+    /// it writes, and connects to it the way MusicSet.MusicAgentInit does.
+    /// </summary>
+    public class MusicAgentTests : IDisposable
+    {
+        private readonly string sRoot = Path.Combine(Path.GetTempPath(), "MusicAgentTests" + Guid.NewGuid().ToString("N"));
+        private readonly string sPort = "MusicAgentTest" + Guid.NewGuid().ToString("N");
+        private readonly List<RemoteMsg> lMsgs = new List<RemoteMsg>();
+        private readonly Process xAgent;
+
+        public MusicAgentTests()
+        {
+            Directory.CreateDirectory(sRoot);
+            File.WriteAllLines(Path.Combine(sRoot, "Rock.m3u"), new[] { Wav("a1"), Wav("a2") });
+            File.WriteAllLines(Path.Combine(sRoot, "Jazz.m3u"), new[] { "#EXTM3U", Wav("b1") });
+            ProcessStartInfo xStart = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MusicAgent.exe") + "\" " + sPort);
+            xStart.UseShellExecute = false;
+            xStart.RedirectStandardOutput = true;
+            xStart.EnvironmentVariables["MUSIC_LIBRARY"] = sRoot;
+            xAgent = Process.Start(xStart);
+            xAgent.StandardOutput.ReadLine();
+        }
+
+        public void Dispose()
+        {
+            xAgent.Kill();
+            xAgent.WaitForExit();
+            // Mono's IpcChannel leaves the killed agent's socket file in the temp folder.
+            File.Delete(Path.Combine(Path.GetTempPath(), sPort));
+            Directory.Delete(sRoot, true);
+        }
+
+        /// <summary>
+        /// 30 s of silence, 1 kHz 8-bit mono.
+        /// </summary>
+        private string Wav(string name)
+        {
+            string sFile = Path.Combine(sRoot, name + ".wav");
+            using (BinaryWriter w = new BinaryWriter(File.Create(sFile)))
+            {
+                w.Write("RIFF".ToCharArray());
+                w.Write(36 + 30000);
+                w.Write("WAVEfmt ".ToCharArray());
+                foreach (int i in new[] { 16, 0x10001, 1000, 1000, 0x80001 })
+                    w.Write(i);
+                w.Write("data".ToCharArray());
+                w.Write(30000);
+                w.Write(Enumerable.Repeat((byte)128, 30000).ToArray());
+            }
+            return sFile;
+        }
+
+        private AgentRemotingInterface Connect()
+        {
+            return (AgentRemotingInterface)new AgentRemotingCreator().ConnectToService(sPort, (sender, msg) => { lock (lMsgs) lMsgs.Add((RemoteMsg)msg); });
+        }
+
+        [Fact]
+        public void GetPlayLists_GivesEachPlayersGuids()
+        {
+            AgentRemotingInterface xClient = Connect();
+            xClient.MOpen(false);
+            List<ListUnit> lWMP = xClient.GetPlayLists(true);
+            xClient.IOpen(false);
+            List<ListUnit> liTunes = xClient.GetPlayLists(true);
+
+            Assert.Equal(new[] { "Jazz", "Rock" }, lWMP.Select(x => x.AlbumName));
+            Assert.Equal(new[] { Path.Combine(sRoot, "Jazz.m3u"), Path.Combine(sRoot, "Rock.m3u") }, lWMP.Select(x => x.AlbumGUID));
+            Assert.Equal(new[] { "Jazz", "Rock" }, liTunes.Select(x => x.AlbumName));
+            Assert.All(liTunes, x => Assert.Equal(x.sourceID.ToString() + x.playlistID + x.trackID + x.trackdatabaseID, x.AlbumGUID));
+            Assert.NotEqual(liTunes[0].AlbumGUID, liTunes[1].AlbumGUID);
+        }
+
+        [Fact]
+        public void ChosenPlaylist_PlaysPausesAndMovesOn()
+        {
+            AgentRemotingInterface xClient = Connect();
+            xClient.IOpen(false);
+            ListUnit xRock = xClient.GetPlayLists(false)[1];
+            xClient.ChangeiTunesPlaylist(xRock.sourceID, xRock.playlistID, xRock.trackID, xRock.trackdatabaseID);
+            xClient.Play();
+
+            Assert.Equal("Playing", xClient.sCurrentPlayState());
+            Assert.Equal("Rock", xClient.sCurrentListName());
+            Assert.Equal("a1", xClient.sCurrentMediaName());
+            Assert.Equal(30, xClient.dCurrentMediaDuration(), 1);
+            lock (lMsgs)
+                Assert.Equal("ChangeMedia DoPlayStateChange", string.Join(" ", lMsgs));
+            xClient.Pause();
+            Assert.Equal("Paused", xClient.sCurrentPlayState());
+            xClient.Next();
+            Assert.Equal("a2", xClient.sCurrentMediaName());
+            Assert.Equal("Paused", xClient.sCurrentPlayState());
+        }
+
+        [Fact]
+        public void GetDropList_MakesAPlaylistOfTheSongs()
+        {
+            AgentRemotingInterface xClient = Connect();
+            xClient.MOpen(false);
+            string sName = null, sGUID = null;
+            int iSource = 0, iPlaylist = 0, iTrack = 0, iDatabase = 0;
+            xClient.GetDropList(new List<DropSongListUnit> { new DropSongListUnit { SongName = "b1", SongPath = Path.Combine(sRoot, "b1.wav") } }, ref sName, ref iSource, ref iPlaylist, ref iTrack, ref iDatabase, ref sGUID);
+
+            Assert.Contains(xClient.GetPlayLists(false), x => x.AlbumName == sName && x.AlbumGUID == sGUID);
+            xClient.ChangeCurrentPlayList(sName);
+            Assert.Equal("b1", xClient.sCurrentMediaName());
+        }
+
+        [Fact]
+        public void ClientThatIsGone_IsDroppedOnTheNextMessage()
+        {
+            AgentRemotingInterface xClient = Connect();
+            AgentRemotingCreator xGone = new AgentRemotingCreator();
+            xGone.ConnectToService(sPort, (sender, msg) => { });
+            int iCount = 0;
+            xClient.GetConnectCount(ref iCount);
+            Assert.Equal(2, iCount);
+
+            RemotingServices.Disconnect(xGone);
+            xClient.MOpen(false);
+            xClient.ChangeCurrentPlayList("Jazz");
+            xClient.GetConnectCount(ref iCount);
+            Assert.Equal(1, iCount);
+            lock (lMsgs)
+                Assert.Contains(RemoteMsg.ChangeMedia, lMsgs);
+        }
+    }
+
+    public class NoMusicAgentTests
+    {
+        /// <summary>
+        /// MusicSet.MusicAgentInit catches this and leaves its client null.
+        /// </summary>
+        [Fact]
+        public void ConnectToService_WithoutAgent_Throws()
+        {
+            Assert.ThrowsAny<Exception>(() => new AgentRemotingCreator().ConnectToService("NoMusicAgent" + Guid.NewGuid().ToString("N"), (sender, msg) => { }));
+        }
+    }
+}
