@@ -302,6 +302,11 @@ namespace MusicGadget
                     if (((MusicAlbum)sender).AlbumInfo.AlbumID != 2)
                     {
                         ((MusicAlbum)sender).AlbumInfo.AlbumID = 1;
+                        // Removed first: an album dragged out, in and out again already has them,
+                        // and a second MouseLeftButtonDown handler would defeat the double-click count.
+                        ((MusicAlbum)sender).MouseLeftButtonUp -= new MouseButtonEventHandler(MusicControl_MouseLeftButtonUp);
+                        ((MusicAlbum)sender).MouseLeftButtonDown -= new MouseButtonEventHandler(MusicControl_MouseLeftButtonDown);
+                        ((MusicAlbum)sender).HitParent -= new MusicAlbum.HitParentHandler(MusicControl_HitParent);
                         ((MusicAlbum)sender).MouseLeftButtonUp += new MouseButtonEventHandler(MusicControl_MouseLeftButtonUp);
                         ((MusicAlbum)sender).MouseLeftButtonDown += new MouseButtonEventHandler(MusicControl_MouseLeftButtonDown);
                         ((MusicAlbum)sender).HitParent += new MusicAlbum.HitParentHandler(MusicControl_HitParent);

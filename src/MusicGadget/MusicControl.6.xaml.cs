@@ -1026,6 +1026,14 @@ namespace MusicGadget
                         {
                             selectBar.SyncAlbumDragOut(xMusicAlbum[i], bPortalMode);
                             xMusicAlbum[i].AlbumInfo.AlbumID = (int)AlbumValue.Outside;
+                            // An album now outside needs the handlers for a drop on the disc and a
+                            // double click; removing first keeps each attached once.
+                            xMusicAlbum[i].MouseLeftButtonUp -= new MouseButtonEventHandler(MusicControl_MouseLeftButtonUp);
+                            xMusicAlbum[i].MouseLeftButtonDown -= new MouseButtonEventHandler(MusicControl_MouseLeftButtonDown);
+                            xMusicAlbum[i].HitParent -= new MusicAlbum.HitParentHandler(MusicControl_HitParent);
+                            xMusicAlbum[i].MouseLeftButtonUp += new MouseButtonEventHandler(MusicControl_MouseLeftButtonUp);
+                            xMusicAlbum[i].MouseLeftButtonDown += new MouseButtonEventHandler(MusicControl_MouseLeftButtonDown);
+                            xMusicAlbum[i].HitParent += new MusicAlbum.HitParentHandler(MusicControl_HitParent);
                             for (int j = 0; j < xAlbumSettingArray.Count; j++)
                             {
                                 if (((AlbumArrayListUnit)xAlbumSettingArray[j]).GUID == xMusicAlbum[i].AlbumInfo.AlbumGUID)

@@ -378,11 +378,16 @@ namespace MusicAgent
             Broadcast(true, RemoteMsg.DoPlayStateChange, this);
         }
 
+        /// <summary>
+        /// This and AlbumDragOutAgentChanged tell every client, the sender too: the gadget that asks
+        /// for the current album to be brought out (MediaChangeFunction) moves it only on its own
+        /// message.
+        /// </summary>
         public void AlbumDragInAgentChanged(string guid)
         {
             lock (xLock)
                 lOutside.Remove(guid);
-            Broadcast(guid, RemoteMsg.MovefromInToOut, this);
+            Broadcast(guid, RemoteMsg.MovefromInToOut, null);
         }
 
         public void AlbumDragOutAgentChanged(string guid)
@@ -390,7 +395,7 @@ namespace MusicAgent
             lock (xLock)
                 if (!lOutside.Contains(guid))
                     lOutside.Add(guid);
-            Broadcast(guid, RemoteMsg.MovefromOutToIn, this);
+            Broadcast(guid, RemoteMsg.MovefromOutToIn, null);
         }
 
         public void sSetCurrentGUID(string guid)

@@ -170,14 +170,11 @@ namespace MusicSelectBarControl
         }
 
         /// <summary>
-        /// The player has been (re)loaded after playlist editing: it is marked and the edit button
-        /// works again.
+        /// The player has been (re)loaded after playlist editing: it is marked.
         /// </summary>
         public void LunchPlayer(int player)
         {
             SetSelectImg(player);
-            btnMusicListEdit.IsEnabled = true;
-            btnMusicListEdit.Opacity = 1;
         }
 
         /// <summary>
@@ -485,14 +482,13 @@ namespace MusicSelectBarControl
         }
 
         /// <summary>
-        /// Asks the owner to open playlist editing; the button stays off until LunchPlayer.
+        /// Asks the owner to open playlist editing; the owner ignores presses until the agent has
+        /// answered.
         /// </summary>
         void btnMusicListEdit_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             btnMusicListEdit_Press.Visibility = Visibility.Hidden;
             btnMusicListEdit_Hover.Visibility = Visibility.Hidden;
-            btnMusicListEdit.IsEnabled = false;
-            btnMusicListEdit.Opacity = 0.5;
             if (DelCheckIsAlbumAdd != null)
             {
                 DelCheckIsAlbumAdd();
