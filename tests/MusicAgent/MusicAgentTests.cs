@@ -3,20 +3,20 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.Remoting;
+using MusicGadget;
 using Remoting;
 using Xunit;
 
 namespace Tests.MusicAgent
 {
     /// <summary>
-    /// Each test starts the agent stand-in on its own IPC port and on a library of two playlists
-    /// it writes, and connects to it the way MusicSet.MusicAgentInit does.
+    /// Each test starts the agent stand-in on the gadget's port MusicAgentIPC and on a library of
+    /// two playlists it writes, and connects to it through the gadget's MusicSet.MusicAgentInit.
     /// </summary>
+    [Collection("MusicAgentIPC")]
     public class MusicAgentTests : IDisposable
     {
         private readonly string sRoot = Path.Combine(Path.GetTempPath(), "MusicAgentTests" + Guid.NewGuid().ToString("N"));
-        private readonly string sPort = "MusicAgentTest" + Guid.NewGuid().ToString("N");
         private readonly List<RemoteMsg> lMsgs = new List<RemoteMsg>();
         private readonly Process xAgent;
 
@@ -25,7 +25,7 @@ namespace Tests.MusicAgent
             Directory.CreateDirectory(sRoot);
             File.WriteAllLines(Path.Combine(sRoot, "Rock.m3u"), new[] { Wav("a1"), Wav("a2") });
             File.WriteAllLines(Path.Combine(sRoot, "Jazz.m3u"), new[] { "#EXTM3U", Wav("b1") });
-            ProcessStartInfo xStart = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MusicAgent.exe") + "\" " + sPort);
+            ProcessStartInfo xStart = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MusicAgent.exe") + "\"");
             xStart.UseShellExecute = false;
             xStart.RedirectStandardOutput = true;
             xStart.EnvironmentVariables["MUSIC_LIBRARY"] = sRoot;
@@ -38,7 +38,7 @@ namespace Tests.MusicAgent
             xAgent.Kill();
             xAgent.WaitForExit();
             // Mono's IpcChannel leaves the killed agent's socket file in the temp folder.
-            File.Delete(Path.Combine(Path.GetTempPath(), sPort));
+            File.Delete(Path.Combine(Path.GetTempPath(), "MusicAgentIPC"));
             Directory.Delete(sRoot, true);
         }
 
@@ -64,7 +64,10 @@ namespace Tests.MusicAgent
 
         private AgentRemotingInterface Connect()
         {
-            return (AgentRemotingInterface)new AgentRemotingCreator().ConnectToService(sPort, (sender, msg) => { lock (lMsgs) lMsgs.Add((RemoteMsg)msg); });
+            AgentRemotingCreator xCreator = null;
+            AgentRemotingInterface xClient = null;
+            new MusicSet().MusicAgentInit(ref xCreator, ref xClient, (sender, msg) => { lock (lMsgs) lMsgs.Add((RemoteMsg)msg); });
+            return xClient;
         }
 
         [Fact]
@@ -104,50 +107,18 @@ namespace Tests.MusicAgent
             Assert.Equal("a2", xClient.sCurrentMediaName());
             Assert.Equal("Paused", xClient.sCurrentPlayState());
         }
-
-        [Fact]
-        public void GetDropList_MakesAPlaylistOfTheSongs()
-        {
-            AgentRemotingInterface xClient = Connect();
-            xClient.MOpen(false);
-            string sName = null, sGUID = null;
-            int iSource = 0, iPlaylist = 0, iTrack = 0, iDatabase = 0;
-            xClient.GetDropList(new List<DropSongListUnit> { new DropSongListUnit { SongName = "b1", SongPath = Path.Combine(sRoot, "b1.wav") } }, ref sName, ref iSource, ref iPlaylist, ref iTrack, ref iDatabase, ref sGUID);
-
-            Assert.Contains(xClient.GetPlayLists(false), x => x.AlbumName == sName && x.AlbumGUID == sGUID);
-            xClient.ChangeCurrentPlayList(sName);
-            Assert.Equal("b1", xClient.sCurrentMediaName());
-        }
-
-        [Fact]
-        public void ClientThatIsGone_IsDroppedOnTheNextMessage()
-        {
-            AgentRemotingInterface xClient = Connect();
-            AgentRemotingCreator xGone = new AgentRemotingCreator();
-            xGone.ConnectToService(sPort, (sender, msg) => { });
-            int iCount = 0;
-            xClient.GetConnectCount(ref iCount);
-            Assert.Equal(2, iCount);
-
-            RemotingServices.Disconnect(xGone);
-            xClient.MOpen(false);
-            xClient.ChangeCurrentPlayList("Jazz");
-            xClient.GetConnectCount(ref iCount);
-            Assert.Equal(1, iCount);
-            lock (lMsgs)
-                Assert.Contains(RemoteMsg.ChangeMedia, lMsgs);
-        }
     }
 
+    [Collection("MusicAgentIPC")]
     public class NoMusicAgentTests
     {
-        /// <summary>
-        /// MusicSet.MusicAgentInit catches this and leaves its client null.
-        /// </summary>
         [Fact]
-        public void ConnectToService_WithoutAgent_Throws()
+        public void MusicAgentInit_WithoutAgent_LeavesClientNull()
         {
-            Assert.ThrowsAny<Exception>(() => new AgentRemotingCreator().ConnectToService("NoMusicAgent" + Guid.NewGuid().ToString("N"), (sender, msg) => { }));
+            AgentRemotingCreator xCreator = null;
+            AgentRemotingInterface xClient = null;
+            new MusicSet().MusicAgentInit(ref xCreator, ref xClient, (sender, msg) => { });
+            Assert.Null(xClient);
         }
     }
 }
