@@ -15,11 +15,14 @@ namespace MusicGadgetHost
         {
             Application app = new Application();
             MusicControl gadget = new MusicControl(false);
-            Canvas.SetLeft(gadget, 290);
-            Canvas.SetTop(gadget, 90);
+            // The gadget is not scaled; its select bar reaches 270 px left of it and 620 px below
+            // its top.
+            gadget.dScaleFactor = 1;
+            Canvas.SetLeft(gadget, 340);
+            Canvas.SetTop(gadget, 40);
             Canvas canvas = new Canvas();
-            canvas.Width = 1000;
-            canvas.Height = 600;
+            canvas.Width = 1100;
+            canvas.Height = 720;
             canvas.Children.Add(gadget);
 
             Window window = new Window();

@@ -115,11 +115,12 @@ namespace MP3TagEditor
             var editTagWindow = new EditTagWindow(_tagFile.Name);
             var result = editTagWindow.ShowDialog();
 
+            // Reopening the file does not start playback, so the song has to be played again
+            // from the start.
+            _mediaPlayer.Open(new Uri(_tagFile.Name));
+
             if (result == true)
             {
-                // Reopening the file does not start playback, so the song has to be played again
-                // from the start.
-                _mediaPlayer.Open(new Uri(_tagFile.Name));
                 // Tags are read again so the display shows the values that were just saved.
                 _tagFile = TagLib.File.Create(_tagFile.Name);
                 UpdateNowPlayingInfo();

@@ -69,7 +69,7 @@ namespace MediaPlayer
         //===============================
         private void myPlayer_MouseLeave(object sender, MouseEventArgs e)
         {
-            if (stackMenu.Opacity > 0)
+            if (Application.Current.Host.Content.IsFullScreen && stackMenu.Opacity > 0)
             {
                 menuBoardHide.Begin();
             }
@@ -105,6 +105,7 @@ namespace MediaPlayer
             {
                 uniformScaleAmount = 1;
                 spCollapsableMenu.Visibility = Visibility.Visible;
+                menuBoardShow.Begin();
             }
 
             playerTransform.ScaleX = this.uniformScaleAmount;

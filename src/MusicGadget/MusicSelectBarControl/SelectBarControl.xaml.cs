@@ -41,7 +41,7 @@ namespace MusicSelectBarControl
         public Process Tutorial;
 
         const int iMaxDragoutAlbum = 15;
-        const string sTutorialFileName = "Tutorial.exe";
+        const string sTutorialFileName = "Tutorial.html";
 
         AlbumDragEventHandler xAlbumDragIn;
         AlbumDragEventHandler xAlbumDragOut;
