@@ -6,8 +6,13 @@ namespace MediaPlayer
     {
         public App()
         {
-            Startup += (sender, e) => RootVisual = new Page();
+            this.Startup += new StartupEventHandler(Application_Startup);
             InitializeComponent();
+        }
+
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            this.RootVisual = new Page();
         }
     }
 }

@@ -66,7 +66,6 @@ namespace MediaPlayer
             this.Controls.Add(this.panel1);
             this.Name = "DShowMediaPlayer";
             this.Text = "DShowMediaPlayer";
-            this.FormClosing += new FormClosingEventHandler(this.DShowMediaPlayer_FormClosing);
             this.panel1.ResumeLayout(false);
             this.ResumeLayout(false);
         }

@@ -102,10 +102,5 @@ namespace MediaPlayer
 			panel1.Invalidate(true);
 			graph.Run();
 		}
-		
-		private void DShowMediaPlayer_FormClosing(object sender, FormClosingEventArgs e)
-		{
-			graph.Stop();
-		}
 	}
 }

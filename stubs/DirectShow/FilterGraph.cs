@@ -27,7 +27,7 @@ namespace DirectShow
     }
 
     /// <summary>
-    /// Renders one source into a video window; Run and Stop change its state.
+    /// Renders one source into a video window, stopped until Run.
     /// </summary>
     public class FilterGraph
     {
@@ -91,11 +91,6 @@ namespace DirectShow
         public void Run()
         {
             Show(source, "Running");
-        }
-
-        public void Stop()
-        {
-            Show(source, "Stopped");
         }
 
         private void Show(string source, string state)

@@ -52,10 +52,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
     {
         public ScriptEventGroupAttribute(string name)
         {
-            this.Name = name;
         }
-
-        public string Name { get; }
     }
 
     /// <summary>
@@ -66,9 +63,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
     {
         public MapPropertyAttribute(string name)
         {
-            this.Name = name;
         }
-
-        public string Name { get; }
     }
 }

@@ -110,7 +110,6 @@ namespace iTunesLib
                 {
                     IITTrack t = new IITTrack();
                     t.Location = Path.Combine(Path.GetDirectoryName(sFile), line);
-                    t.Name = Path.GetFileNameWithoutExtension(line);
                     t.playlistID = playlistID;
                     t.trackID = xTracks.lItems.Count + 1;
                     t.TrackDatabaseID = iTunesAppClass.Hash(t.Location);
@@ -138,7 +137,6 @@ namespace iTunesLib
 
     public class IITTrack
     {
-        public string Name;
         public string Location;
         public int sourceID = 1;
         public int playlistID;

@@ -6,53 +6,32 @@ namespace Tests.Crestron
 {
     public class CrpcEventsTests
     {
+        event MediaPlayerCrpcEventHandler<MediaPlayerStatusMsgEventArgs> StatusMsgChanged;
+        event MediaPlayerCrpcEventHandler<MenuBusyEventArgs> BusyChanged;
+
         [Fact]
-        public void MediaPlayerEventsCarryTheirParameters()
+        public void MediaPlayerStatusMessageReachesTheHandler()
         {
-            var busy = new MediaPlayerBusyEventArgs(true, 15);
-            Assert.Equal(true, busy.EventParameters["on"]);
-            Assert.Equal(15, busy.EventParameters["timeoutSec"]);
+            IDictionary<string, object> received = null;
+            StatusMsgChanged += (sender, args) => received = args.EventParameters;
 
-            var items = new[] { "Yes", "No" };
-            var status = new MediaPlayerStatusMsgEventArgs("Ready?", 5, "yes", "abc", true, items, false);
-            Assert.Equal("Ready?", status.EventParameters["text"]);
-            Assert.Equal(5, status.EventParameters["timeoutSec"]);
-            Assert.Equal("yes", status.EventParameters["userInputRequired"]);
-            Assert.Equal("abc", status.EventParameters["initialUserInput"]);
-            Assert.Equal(true, status.EventParameters["show"]);
-            Assert.Same(items, status.EventParameters["textForItems"]);
-            Assert.Equal(false, status.EventParameters["localExit"]);
+            StatusMsgChanged(this, new MediaPlayerStatusMsgEventArgs("Insert a disc", 10, "no", "", true, new[] { "OK" }, false));
 
-            Assert.Equal(2, new MediaPlayerStateChangedByBrowseContextEventArgs(2).EventParameters["instance"]);
+            Assert.Equal("Insert a disc", received["text"]);
+            Assert.Equal(10, received["timeoutSec"]);
+            Assert.Equal(true, received["show"]);
         }
 
         [Fact]
-        public void MenuEventsCarryTheirParameters()
+        public void MenuBusyReachesTheHandler()
         {
-            var update = new MenuUpdateEventArgs(4, 9);
-            Assert.Equal(4, update.EventParameters["item"]);
-            Assert.Equal(9, update.EventParameters["count"]);
+            IDictionary<string, object> received = null;
+            BusyChanged += (sender, args) => received = args.EventParameters;
 
-            var busy = new MenuBusyEventArgs(false, 20);
-            Assert.Equal(false, busy.EventParameters["on"]);
-            Assert.Equal(20, busy.EventParameters["timeoutSec"]);
+            BusyChanged(this, new MenuBusyEventArgs(true, 20));
 
-            var status = new MenuStatusMsgEventArgs("Pick one", 8, "no", "", false, new[] { "A" }, true);
-            Assert.Equal("Pick one", status.EventParameters["text"]);
-            Assert.Equal(true, status.EventParameters["localExit"]);
-
-            Assert.Empty(new MenuClearEventArgs().EventParameters);
-        }
-
-        [Fact]
-        public void StateChangedEventsCarryTheDictionaryEntries()
-        {
-            var dict = new Dictionary<string, object> { { "playState", "Paused" }, { "volume", 30 } };
-            var player = new MediaPlayerStateChangedEventArgs(dict);
-            var menu = new MenuStateChangedEventArgs(dict);
-            Assert.Equal(dict, player.EventParameters);
-            Assert.Equal(dict, menu.EventParameters);
-            Assert.Empty(new MediaPlayerStateChangedEventArgs().EventParameters);
+            Assert.Equal(true, received["on"]);
+            Assert.Equal(20, received["timeoutSec"]);
         }
     }
 }

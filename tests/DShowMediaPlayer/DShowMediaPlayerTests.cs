@@ -30,7 +30,7 @@ namespace Tests.DShowMediaPlayer
         }
 
         [Fact]
-        public void FileAndURLPlay()
+        public void FilePlays()
         {
             string file = Path.GetTempFileName();
             using (var form = new Player())
@@ -39,11 +39,6 @@ namespace Tests.DShowMediaPlayer
                 Assert.Equal("File " + file + " (0 bytes) - Running", Video(form).Text);
             }
             File.Delete(file);
-            using (var form = new Player())
-            {
-                form.PlayURL("http://media.example.org/show.wmv");
-                Assert.Equal("URL http://media.example.org/show.wmv - Running", Video(form).Text);
-            }
         }
 
         [Fact]

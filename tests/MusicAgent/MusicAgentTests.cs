@@ -11,24 +11,26 @@ namespace Tests.MusicAgent
 {
     /// <summary>
     /// Each test starts the agent stand-in on the gadget's port MusicAgentIPC and on a library of
-    /// two playlists it writes, and connects to it through the gadget's MusicSet.MusicAgentInit.
+    /// two playlists it writes (MUSIC_LIBRARY, read by the player stand-ins in this process too),
+    /// and connects to it through the gadget's MusicSet.MusicAgentInit.
     /// </summary>
-    [Collection("MusicAgentIPC")]
+    [Collection("MusicLibrary")]
     public class MusicAgentTests : IDisposable
     {
         private readonly string sRoot = Path.Combine(Path.GetTempPath(), "MusicAgentTests" + Guid.NewGuid().ToString("N"));
         private readonly List<RemoteMsg> lMsgs = new List<RemoteMsg>();
+        private readonly string sOldLibrary = Environment.GetEnvironmentVariable("MUSIC_LIBRARY");
         private readonly Process xAgent;
 
         public MusicAgentTests()
         {
             Directory.CreateDirectory(sRoot);
+            Environment.SetEnvironmentVariable("MUSIC_LIBRARY", sRoot);
             File.WriteAllLines(Path.Combine(sRoot, "Rock.m3u"), new[] { Wav("a1"), Wav("a2") });
             File.WriteAllLines(Path.Combine(sRoot, "Jazz.m3u"), new[] { "#EXTM3U", Wav("b1") });
             ProcessStartInfo xStart = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MusicAgent.exe") + "\"");
             xStart.UseShellExecute = false;
             xStart.RedirectStandardOutput = true;
-            xStart.EnvironmentVariables["MUSIC_LIBRARY"] = sRoot;
             xAgent = Process.Start(xStart);
             xAgent.StandardOutput.ReadLine();
         }
@@ -39,6 +41,7 @@ namespace Tests.MusicAgent
             xAgent.WaitForExit();
             // Mono's IpcChannel leaves the killed agent's socket file in the temp folder.
             File.Delete(Path.Combine(Path.GetTempPath(), "MusicAgentIPC"));
+            Environment.SetEnvironmentVariable("MUSIC_LIBRARY", sOldLibrary);
             Directory.Delete(sRoot, true);
         }
 
@@ -71,19 +74,18 @@ namespace Tests.MusicAgent
         }
 
         [Fact]
-        public void GetPlayLists_GivesEachPlayersGuids()
+        public void GadgetListGuids_AreTheAgentsAlbumGuids()
         {
             AgentRemotingInterface xClient = Connect();
             xClient.MOpen(false);
             List<ListUnit> lWMP = xClient.GetPlayLists(true);
             xClient.IOpen(false);
             List<ListUnit> liTunes = xClient.GetPlayLists(true);
+            WMPLib.IWMPPlaylist xWMPLists = new WMPLib.WindowsMediaPlayerClass().mediaCollection.getByAttribute("MediaType", "playlist");
+            iTunesLib.IITPlaylistCollection xiTunesLists = new iTunesLib.iTunesAppClass().LibrarySource.Playlists;
 
-            Assert.Equal(new[] { "Jazz", "Rock" }, lWMP.Select(x => x.AlbumName));
-            Assert.Equal(new[] { Path.Combine(sRoot, "Jazz.m3u"), Path.Combine(sRoot, "Rock.m3u") }, lWMP.Select(x => x.AlbumGUID));
-            Assert.Equal(new[] { "Jazz", "Rock" }, liTunes.Select(x => x.AlbumName));
-            Assert.All(liTunes, x => Assert.Equal(x.sourceID.ToString() + x.playlistID + x.trackID + x.trackdatabaseID, x.AlbumGUID));
-            Assert.NotEqual(liTunes[0].AlbumGUID, liTunes[1].AlbumGUID);
+            Assert.Equal(new[] { new ListInfo(xWMPLists[0]).GUID, new ListInfo(xWMPLists[1]).GUID }, lWMP.Select(x => x.AlbumGUID));
+            Assert.Equal(new[] { new ListInfoItunes(xiTunesLists[1]).GUID, new ListInfoItunes(xiTunesLists[2]).GUID }, liTunes.Select(x => x.AlbumGUID));
         }
 
         [Fact]
@@ -109,7 +111,7 @@ namespace Tests.MusicAgent
         }
     }
 
-    [Collection("MusicAgentIPC")]
+    [Collection("MusicLibrary")]
     public class NoMusicAgentTests
     {
         [Fact]

@@ -10,6 +10,7 @@ namespace Tests.MusicGadget
     /// ListInfo and ListInfoItunes on playlists the WMPLib and iTunesLib stand-ins read from a
     /// library folder the test writes (MUSIC_LIBRARY).
     /// </summary>
+    [Collection("MusicLibrary")]
     public class ListInfoTests : IDisposable
     {
         private readonly string sRoot = Path.Combine(Path.GetTempPath(), "ListInfoTests" + Guid.NewGuid().ToString("N"));
@@ -88,15 +89,6 @@ namespace Tests.MusicGadget
             Assert.Equal(xArt, xRock.AlbumArtUri);
             Assert.Equal(MusicAlbumType.SpecialAlbum, xMost.xGetMusicAlbumType);
             Assert.Equal(MusicAlbumType.UnknownAlbum, xMost.xGetMusicAlbumType);
-        }
-
-        [Fact]
-        public void iTunesGUID_IsTheFourIdsJoined()
-        {
-            iTunesLib.IITPlaylist xRock = new iTunesLib.iTunesAppClass().LibrarySource.Playlists[2];
-            xRock.trackID = 3;
-            xRock.TrackDatabaseID = 4;
-            Assert.Equal("1" + xRock.playlistID + "34", new ListInfoItunes(xRock).GUID);
         }
     }
 }

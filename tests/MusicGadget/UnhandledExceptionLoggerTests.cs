@@ -29,7 +29,7 @@ namespace Tests.MusicGadget
                 UnhandledExceptionLogger on = new UnhandledExceptionLogger(keyPath, valueName);
                 on.CheckAndEnableLogging();
                 on.WriteLine("logged");
-                Assert.EndsWith(" logged", Assert.Single(File.ReadAllLines(log)));
+                Assert.Equal("logged", Assert.Single(File.ReadAllLines(log)));
             }
             finally
             {

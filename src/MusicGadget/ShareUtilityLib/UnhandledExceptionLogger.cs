@@ -49,7 +49,7 @@ namespace ShareUtilityLib
         }
 
         /// <summary>
-        /// Appends a time-stamped line while logging is on. A log that cannot be written (for
+        /// Appends the text as a line while logging is on. A log that cannot be written (for
         /// example held by another instance) loses the line.
         /// </summary>
         public void WriteLine(string text)
@@ -62,7 +62,7 @@ namespace ShareUtilityLib
             {
                 try
                 {
-                    File.AppendAllText(sLogFilePath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff ") + text + Environment.NewLine);
+                    File.AppendAllText(sLogFilePath, text + Environment.NewLine);
                 }
                 catch (IOException)
                 {
