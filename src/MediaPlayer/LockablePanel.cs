@@ -30,7 +30,8 @@ namespace MediaPlayer
 			if (isLocked==false) {
                 base.OnPaintBackground(e);
             } else {
-                e.Graphics.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
+                using (SolidBrush brush = new SolidBrush(BackColor))
+                    e.Graphics.FillRectangle(brush, ClientRectangle);
             }
 		}
 		
@@ -41,7 +42,8 @@ namespace MediaPlayer
             if (isLocked==false) {
                base.OnPaint(e);
             } else { 
-            	e.Graphics.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
+            	using (SolidBrush brush = new SolidBrush(BackColor))
+            		e.Graphics.FillRectangle(brush, ClientRectangle);
             }
         }
 	}

@@ -15,6 +15,11 @@ namespace MediaPlayer
             {
                 components.Dispose();
             }
+            if (disposing && bitmap != null)
+            {
+                bitmapG.Dispose();
+                bitmap.Dispose();
+            }
             base.Dispose(disposing);
         }
 

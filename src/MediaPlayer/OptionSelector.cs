@@ -74,7 +74,8 @@ namespace MediaPlayer
 				
 				// Alpha 128 dims the snapshot to roughly half strength using the foreground
 				// colour.
-				bitmapG.FillRectangle(new SolidBrush(Color.FromArgb(128, ForeColor)), Parent.ClientRectangle);
+				using (SolidBrush brush = new SolidBrush(Color.FromArgb(128, ForeColor)))
+					bitmapG.FillRectangle(brush, Parent.ClientRectangle);
 			}
 		}
 
@@ -93,7 +94,8 @@ namespace MediaPlayer
 				Parent.Controls["panel1"].Controls["mediaPlayer1"].DrawToBitmap(bitmap, new Rectangle(0, 0, Parent.Controls["panel1"].Controls["mediaPlayer1"].Width, Parent.Height));
 				Parent.Controls["panel1"].Controls["groupBox1"].DrawToBitmap(bitmap, new Rectangle(Parent.Controls["panel1"].Controls["mediaPlayer1"].Size.Width, 0, Parent.Controls["panel1"].Controls["groupBox1"].Width, Parent.Height));
 				
-				bitmapG.FillRectangle(new SolidBrush(Color.FromArgb(128, ForeColor)), Parent.ClientRectangle);
+				using (SolidBrush brush = new SolidBrush(Color.FromArgb(128, ForeColor)))
+					bitmapG.FillRectangle(brush, Parent.ClientRectangle);
 			}
 		}
 

@@ -119,7 +119,7 @@ namespace MediaPlayer
             // below from running on zero and leaves the bar alone while the user holds the slider.
             if (myPlayer.NaturalDuration.TimeSpan.TotalSeconds > 0 && !IsSliderLocked)
             {
-                txtDuration.Text = string.Format("{0:00}:{1:00}", myPlayer.Position.Minutes, myPlayer.Position.Seconds);
+                txtDuration.Text = string.Format("{0:00}:{1:00}", (int)myPlayer.Position.TotalMinutes, myPlayer.Position.Seconds);
                 // The slider runs from 0 to 1, so it shows the fraction played; for example 30
                 // seconds into a 120 second clip gives 0.25.
                 sliderPosition.Value = myPlayer.Position.TotalSeconds / myPlayer.NaturalDuration.TimeSpan.TotalSeconds;

@@ -567,8 +567,17 @@ namespace MusicGadget
                     {
                         foreach (MusicAlbum x in MusicAlbumList)
                         {
+                            // One album's failed lookup does not end the search for the others.
                             if (x != null)
-                                DownLoadWMPMusicAlubums(x);
+                            {
+                                try
+                                {
+                                    DownLoadWMPMusicAlubums(x);
+                                }
+                                catch (Exception)
+                                {
+                                }
+                            }
                         }
                         if (MusicAlbumList.Count > 0)
                         {
@@ -585,8 +594,9 @@ namespace MusicGadget
                         }
                     }
 
-                    // Cleared so the next Find call has no finished thread to abort.
-                    myThread = null;
+                    // Cleared so the next Find call has no finished thread to abort, unless a newer
+                    // search has already replaced this thread.
+                    Interlocked.CompareExchange(ref myThread, null, Thread.CurrentThread);
                 }
                 else if (xNowSelectPlayer == PlayerSelected.iTunes)
                 {
@@ -596,7 +606,15 @@ namespace MusicGadget
                         foreach (MusicAlbum x in MusicAlbumList)
                         {
                             if (x != null)
-                                DownLoadiTunesMusicAlbums(x);
+                            {
+                                try
+                                {
+                                    DownLoadiTunesMusicAlbums(x);
+                                }
+                                catch (Exception)
+                                {
+                                }
+                            }
                         }
                         if (MusicAlbumList.Count > 0)
                         {
@@ -613,7 +631,7 @@ namespace MusicGadget
                         }
                     }
 
-                    myThread = null;
+                    Interlocked.CompareExchange(ref myThread, null, Thread.CurrentThread);
                 }
             }
             catch (Exception ex)
@@ -669,12 +687,14 @@ namespace MusicGadget
                 for (int i = iMediaListStart; i < iTunesList.Count; i++)
                 {
                     IITPlaylist inPlaylist = iTunesList[1 + i];
-                    if (inPlaylist.Kind == ITPlaylistKind.ITPlaylistKindUser)
+                    // Only the album's own playlist is added, as for WMP.
+                    if (inPlaylist.Kind == ITPlaylistKind.ITPlaylistKindUser && new ListInfoItunes(inPlaylist).GUID == inMusicAlbum.AlbumInfo.AlbumGUID)
                     {
                         ListInfoItunes li = new ListInfoItunes(inPlaylist);
                         lGUIDTable_iTunes.Add(li.GUID);
                         lListName_iTunes.Add(li.Name);
                         lListInfo_iTunes.Add(li);
+                        return;
                     }
                 }
             }
@@ -691,8 +711,14 @@ namespace MusicGadget
                 {
                     if (x.AlbumInfo.AlbumGUID == inMusicAlbum.AlbumInfo.AlbumGUID)
                     {
-                        lGUIDTable.Remove(x.AlbumInfo.AlbumGUID);
-                        lListName.Remove(x.AlbumInfo.AlbumText);
+                        // The name is removed at the GUID's index, since the album's text need not
+                        // be its playlist's name.
+                        int idx = lGUIDTable.IndexOf(x.AlbumInfo.AlbumGUID);
+                        if (idx > -1)
+                        {
+                            lGUIDTable.RemoveAt(idx);
+                            lListName.RemoveAt(idx);
+                        }
                         break;
                     }
 
@@ -717,8 +743,12 @@ namespace MusicGadget
                 {
                     if (x.AlbumInfo.AlbumGUID == inMusicAlbum.AlbumInfo.AlbumGUID)
                     {
-                        lGUIDTable_iTunes.Remove(x.AlbumInfo.AlbumGUID);
-                        lListName_iTunes.Remove(x.AlbumInfo.AlbumText);
+                        int idx = lGUIDTable_iTunes.IndexOf(x.AlbumInfo.AlbumGUID);
+                        if (idx > -1)
+                        {
+                            lGUIDTable_iTunes.RemoveAt(idx);
+                            lListName_iTunes.RemoveAt(idx);
+                        }
                         break;
                     }
 

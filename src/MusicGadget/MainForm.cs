@@ -102,11 +102,11 @@ namespace MusicGadget
         {
             List<PlayerSettingUnit> list = new List<PlayerSettingUnit>();
             PlayerSettingUnit temp = new PlayerSettingUnit();
+            XmlTextReader reader = null;
             // A missing file gives an empty list; an exception returns the entries parsed before
             // it.
             try
             {
-                XmlTextReader reader;
                 string dic = Environment.GetEnvironmentVariable("APPDATA")
                         + "\\TouchGadget\\";
 
@@ -163,6 +163,8 @@ namespace MusicGadget
             }
             catch (Exception)
             {
+                if (reader != null)
+                    reader.Close();
             }
 
             return list;

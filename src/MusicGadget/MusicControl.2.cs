@@ -353,6 +353,9 @@ namespace MusicGadget
             }
             catch (Exception )
             {
+                bDragTime = false;
+                bDontMove = false;
+                (sender as Canvas).ReleaseMouseCapture();
             }
         }
         // 當左鍵壓下，捕捉Capture
@@ -657,9 +660,9 @@ namespace MusicGadget
         {
             try
             {
-                // Either condition is enough. Any move with the left button down sets the volume,
-                // even if the press did not start on RecVol.
-                if (bDragVolume || e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
+                // Only a drag that started on RecVol, with the left button still down, sets the
+                // volume.
+                if (bDragVolume && e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
                 {
                     int Volume = (int)(((e.GetPosition(canvasVolumeProgress).X / canvasVolumeProgress.Width)) * 100);
                     IRemotingClient.SetWMPCurrentVolume(Volume);
@@ -1157,6 +1160,8 @@ namespace MusicGadget
             }
             catch (Exception )
             {
+                // A failed change must not leave the button locked.
+                dispatcherAlowChangeTimer.Start();
             }
         }
 

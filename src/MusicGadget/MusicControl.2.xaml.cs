@@ -168,6 +168,8 @@ namespace MusicGadget
             }
             catch (Exception)
             {
+                // TryLunchPlayerForEditPlayer counts the failed attempt.
+                throw;
             }
         }
         /// <summary>
@@ -837,7 +839,7 @@ namespace MusicGadget
                     // with the image pool.
                     if (bIsDrop)
                     {//加到最後
-                        if (xMusicAlbum.Length <= 0 && xMusicAlbum[xMusicAlbum.Length - 1] == null && xMusicAlbum[xMusicAlbum.Length - 1].AlbumInfo.AlbumID != 1)
+                        if (xMusicAlbum.Length <= 0 || xMusicAlbum[xMusicAlbum.Length - 1] == null || xMusicAlbum[xMusicAlbum.Length - 1].AlbumInfo.AlbumID != 1)
                         {
                             return;
                         }
@@ -894,6 +896,8 @@ namespace MusicGadget
             {
                 System.Collections.Generic.List<AlbumArrayListUnit> tmpList = new System.Collections.Generic.List<AlbumArrayListUnit>();
                 System.Collections.Generic.List<string> tmp = new System.Collections.Generic.List<string>();
+                // One entry per unit, null GUIDs included, so an index in tmp is an index in
+                // xAlbumSettingArray.
                 foreach (var vv in xAlbumSettingArray)
                 {
                     if (vv != null)
@@ -901,8 +905,10 @@ namespace MusicGadget
                         if (vv.GUID != null)
                         {
                             tmp.Add(vv.GUID);
+                            continue;
                         }
                     }
+                    tmp.Add(null);
                 }
                 foreach (var mAlbums in inMusicAlbums)
                 {

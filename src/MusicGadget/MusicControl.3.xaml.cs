@@ -886,7 +886,15 @@ namespace MusicGadget
                 {
                      if (IRemotingClient != null)
                     {
-                         IRemotingClient.Pause();
+                        // A broken connection must not skip the timers, the close and the
+                        // connection removal below.
+                        try
+                        {
+                            IRemotingClient.Pause();
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
                 this.tmrSongText.Stop();
@@ -906,7 +914,13 @@ namespace MusicGadget
                 {
                     if (IRemotingClient != null)
                     {
-                        IRemotingClient.Close();
+                        try
+                        {
+                            IRemotingClient.Close();
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
 

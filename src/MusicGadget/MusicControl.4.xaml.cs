@@ -190,10 +190,10 @@ namespace MusicGadget
                     }
                     i++;
                 }
-                while (xMusicAlbum == null || i != xMusicAlbum.Length);
+                while (xMusicAlbum != null && i < xMusicAlbum.Length);
                 // No selected Normal album was found, so the first Normal album becomes selected
                 // and gives the step below a starting point.
-                if (i == xMusicAlbum.Length)
+                if (xMusicAlbum != null && i == xMusicAlbum.Length)
                 {
                     for (int j = 0; j < xMusicAlbum.Length; j++)
                     {
@@ -306,7 +306,7 @@ namespace MusicGadget
                                     }
                                     if (!success)
                                     {
-                                        for (int k = 0; k < temp; k++)
+                                        for (int k = 0; k <= temp; k++)
                                         {
                                             if (xMusicAlbum != null && xMusicAlbum[k] != null && xMusicAlbum[k].AlbumInfo.AlbumID == (byte)MusicAlbumType.Normal)
                                             {

@@ -222,6 +222,7 @@ namespace MusicGadget
             }
             catch (Exception)
             {
+                dispatcherAlowChangeTimer.Start();
             }
         }
        
@@ -978,9 +979,9 @@ namespace MusicGadget
                 lPlayLists = IRemotingClient.GetPlayLists(true);
                 //要設定的專輯數量
                 int iSetAlbumCount = lPlayLists.Count;
-                if (iSetAlbumCount > lPlayLists.Count)
+                if (iSetAlbumCount > xMusicAlbum.Length)
                 {
-                   iSetAlbumCount = lPlayLists.Count;
+                   iSetAlbumCount = xMusicAlbum.Length;
                 }
                 for (int i = 0; i < iSetAlbumCount; i++)
                 {
@@ -1008,7 +1009,7 @@ namespace MusicGadget
                     Canvas.SetTop(xMusicAlbum[i], xAlbumSettingArray[i].originY);
                 }
 
-                for (int i = iSetAlbumCount; i < lPlayLists.Count; i++)
+                for (int i = iSetAlbumCount; i < xMusicAlbum.Length; i++)
                 {
                     xMusicAlbum[i].SetAlbumInfo(MusicAlbumType.Normal, null, null, 0, 0, 0, 0, 0, null, null,bPortalMode);
                 }

@@ -459,7 +459,7 @@ namespace MusicGadget
 
                         // Drops units beyond the playlist count, one per pass, always removing the
                         // entry at index lPlayLists.Count.
-                        for (int i = xAlbumSettingArray.Count; i < lAlbumList.Count; i++)
+                        for (int i = xAlbumSettingArray.Count; i > lPlayLists.Count; i--)
                         {
                             if (xAlbumSettingArray.Count > lPlayLists.Count)
                             {
@@ -492,7 +492,7 @@ namespace MusicGadget
                     dispatcherBtnHiddenTimer.Stop();
                     bHiddebButtonTimerStart = false;
                 }
-                if (!bHasOffSet)
+                else if (!bHasOffSet)
                 {
                     if (pathPlay.Visibility == System.Windows.Visibility.Visible)//Button is visible
                     {
@@ -565,6 +565,7 @@ namespace MusicGadget
             }
             catch (Exception)
             {
+                this.dispatcherAlowChangeTimer.Start();
             }
         }
         #endregion
@@ -605,6 +606,7 @@ namespace MusicGadget
             }
             catch (Exception)
             {
+                this.dispatcherAlowChangeTimer.Start();
             }
         }
         #endregion

@@ -360,76 +360,84 @@ namespace MusicGadget
             AlbumXMLMutex.WaitOne();
 
             XmlTextWriter textWritter = null;
-            string xmlFileName = Environment.GetEnvironmentVariable("APPDATA") + @"\TouchGadget";
-            if (Player == 0)
+            System.IO.FileStream fp = null;
+            try
             {
-                xmlFileName = xmlFileName + @"\WMPAlbumSetting.xml";
-            }
-            else
-            {
-                xmlFileName = xmlFileName + @"\iTunesAlbumSetting.xml"; 
-            }
+                string xmlFileName = Environment.GetEnvironmentVariable("APPDATA") + @"\TouchGadget";
+                if (Player == 0)
+                {
+                    xmlFileName = xmlFileName + @"\WMPAlbumSetting.xml";
+                }
+                else
+                {
+                    xmlFileName = xmlFileName + @"\iTunesAlbumSetting.xml"; 
+                }
 
-            xmlFileName = xmlFileName.Replace(@"file:\", "");
-
-
-            System.IO.FileStream fp = System.IO.File.Create(xmlFileName);
-
-            textWritter = new XmlTextWriter(fp, null);
-            textWritter.Formatting = Formatting.Indented;
-
-            textWritter.WriteStartDocument();
-            textWritter.WriteComment("Album Information List");
-            textWritter.WriteStartElement("Album_List");
-
-            AlbumSettingUnit AS = new AlbumSettingUnit();
+                xmlFileName = xmlFileName.Replace(@"file:\", "");
 
 
-            for (int i = 0; i < list.Count; i++)
-            {
-                AS = list.ElementAt(i);
+                fp = System.IO.File.Create(xmlFileName);
 
-                textWritter.WriteStartElement("Album_" + i);
+                textWritter = new XmlTextWriter(fp, null);
+                textWritter.Formatting = Formatting.Indented;
 
-                textWritter.WriteStartElement("PLAYLISTNAME");
-                    textWritter.WriteAttributeString("playlistname", AS.PlaylistName);
-                textWritter.WriteEndElement();
+                textWritter.WriteStartDocument();
+                textWritter.WriteComment("Album Information List");
+                textWritter.WriteStartElement("Album_List");
 
-                textWritter.WriteStartElement("ISALBUMOUTSIDE");
-                    textWritter.WriteAttributeString("isalbumoutside", AS.IsAlbumOutside.ToString());
-                textWritter.WriteEndElement();
+                AlbumSettingUnit AS = new AlbumSettingUnit();
+
+
+                for (int i = 0; i < list.Count; i++)
+                {
+                    AS = list.ElementAt(i);
+
+                    textWritter.WriteStartElement("Album_" + i);
+
+                    textWritter.WriteStartElement("PLAYLISTNAME");
+                        textWritter.WriteAttributeString("playlistname", AS.PlaylistName);
+                    textWritter.WriteEndElement();
+
+                    textWritter.WriteStartElement("ISALBUMOUTSIDE");
+                        textWritter.WriteAttributeString("isalbumoutside", AS.IsAlbumOutside.ToString());
+                    textWritter.WriteEndElement();
                 
-                textWritter.WriteStartElement("ALBUMGUID");
-                    textWritter.WriteAttributeString("albumguid", AS.AlbumGUID);
-                textWritter.WriteEndElement();
+                    textWritter.WriteStartElement("ALBUMGUID");
+                        textWritter.WriteAttributeString("albumguid", AS.AlbumGUID);
+                    textWritter.WriteEndElement();
 
-                textWritter.WriteStartElement("SOURCEID");
-                    textWritter.WriteAttributeString("sourceid", AS.SourceID.ToString());
-                textWritter.WriteEndElement();
+                    textWritter.WriteStartElement("SOURCEID");
+                        textWritter.WriteAttributeString("sourceid", AS.SourceID.ToString());
+                    textWritter.WriteEndElement();
 
-                textWritter.WriteStartElement("PLAYLISTID");
-                    textWritter.WriteAttributeString("playlistid", AS.PlaylistID.ToString());
-                textWritter.WriteEndElement();
+                    textWritter.WriteStartElement("PLAYLISTID");
+                        textWritter.WriteAttributeString("playlistid", AS.PlaylistID.ToString());
+                    textWritter.WriteEndElement();
 
-                textWritter.WriteStartElement("TRACKID");
-                    textWritter.WriteAttributeString("trackid", AS.TrackID.ToString());
-                textWritter.WriteEndElement();
+                    textWritter.WriteStartElement("TRACKID");
+                        textWritter.WriteAttributeString("trackid", AS.TrackID.ToString());
+                    textWritter.WriteEndElement();
 
-                textWritter.WriteStartElement("TRACKDATABASEID");
-                    textWritter.WriteAttributeString("trackdatabaseid", AS.TrackdatabaseID.ToString());
-                textWritter.WriteEndElement();
+                    textWritter.WriteStartElement("TRACKDATABASEID");
+                        textWritter.WriteAttributeString("trackdatabaseid", AS.TrackdatabaseID.ToString());
+                    textWritter.WriteEndElement();
 
 
-                textWritter.WriteEndElement();
+                    textWritter.WriteEndElement();
+                }
+
+                textWritter.WriteEndDocument();
+                textWritter.Flush();
+                textWritter.Close();
             }
-
-            textWritter.WriteEndDocument();
-            textWritter.Flush();
-            textWritter.Close();
-
-            fp.Close();
-
-            AlbumXMLMutex.ReleaseMutex();
+            finally
+            {
+                // A missing folder or a locked file must not leave the file open or the mutex
+                // owned.
+                if (fp != null)
+                    fp.Close();
+                AlbumXMLMutex.ReleaseMutex();
+            }
         }
 
         public List<AlbumSettingUnit> readAlbumSetting(int Player)
@@ -439,10 +447,9 @@ namespace MusicGadget
             List<AlbumSettingUnit> list = new List<AlbumSettingUnit>();
 
             AlbumSettingUnit AS = new AlbumSettingUnit();
+            XmlTextReader reader = null;
             try
             {
-                XmlTextReader reader;
-
                 string xmlFileName = Environment.GetEnvironmentVariable("APPDATA") + @"\TouchGadget\";
 
                 if (Player == 0)
@@ -504,6 +511,8 @@ namespace MusicGadget
             }
             catch(Exception ex)
             {
+                if (reader != null)
+                    reader.Close();
             }
 
             AlbumXMLMutex.ReleaseMutex();

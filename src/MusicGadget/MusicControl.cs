@@ -394,10 +394,13 @@ namespace MusicGadget
             string fileName = System.Reflection.Assembly.GetExecutingAssembly().Location;
             System.IO.FileSystemInfo fi = new System.IO.FileInfo(fileName);
             string exeName = fi.Name;
-            // Unnamed mutexes serialise threads within this process only, and being static they
-            // are shared by every instance.
-            SaveMutex = new Mutex();
-            GetAlbumArtMutex = new Mutex();
+            // Unnamed mutexes serialise threads within this process only. Being static they are
+            // shared by every instance, so they are made only once.
+            if (SaveMutex == null)
+            {
+                SaveMutex = new Mutex();
+                GetAlbumArtMutex = new Mutex();
+            }
         }
 
         /// <summary>

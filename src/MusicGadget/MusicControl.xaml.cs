@@ -176,6 +176,7 @@ namespace MusicGadget
             }
             catch (Exception)
             {
+                bCanPressBtnEditPlylist = true;
             }
         }
 
@@ -678,7 +679,13 @@ namespace MusicGadget
             }
             catch
             {
-                SettingSelectBarData(tempPre);
+                try
+                {
+                    SettingSelectBarData(tempPre);
+                }
+                catch
+                {
+                }
             }
         }
 
@@ -849,6 +856,8 @@ namespace MusicGadget
             }
             catch (Exception)
             {
+                // The caller falls back to the previous player.
+                throw;
             }
         }
     }

@@ -16,14 +16,15 @@ namespace MusicGadget
                 if (xCreator == null)
                 {
                     Remoting.Wrapper_Function MusicAgentMediaChange = new Remoting.Wrapper_Function(MediaChange);
-                    // The creator is stored before connecting, so if the connect throws, later
-                    // calls see a non-null creator and never retry.
+                    // The creator is stored before connecting; if the connect throws, it is set
+                    // back to null so a later call tries again.
                     xCreator = new Remoting.AgentRemotingCreator();
                     IRemotingClient = (Remoting.AgentRemotingInterface)xCreator.ConnectToService("MusicAgentIPC", MusicAgentMediaChange);
                 }
             }
             catch (Exception)
             {
+                xCreator = null;
             }
 
         }

@@ -115,12 +115,13 @@ namespace Tests.MusicAgent
     public class NoMusicAgentTests
     {
         [Fact]
-        public void MusicAgentInit_WithoutAgent_LeavesClientNull()
+        public void MusicAgentInit_WithoutAgent_LeavesClientNullAndRetriesNextTime()
         {
             AgentRemotingCreator xCreator = null;
             AgentRemotingInterface xClient = null;
             new MusicSet().MusicAgentInit(ref xCreator, ref xClient, (sender, msg) => { });
             Assert.Null(xClient);
+            Assert.Null(xCreator);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using MusicGadget;
 using Xunit;
 
@@ -45,6 +46,17 @@ namespace Tests.MusicGadget
             Assert.Equal(lWMP, new AlbumXML().readAlbumSetting(0));
             Assert.Equal(liTunes, new AlbumXML().readAlbumSetting(1));
             Assert.Equal(new[] { "WMPAlbumSetting.xml", "iTunesAlbumSetting.xml" }, Directory.GetFiles(Path.Combine(sAppData, "TouchGadget")).Select(Path.GetFileName).OrderBy(s => s, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void AlbumSetting_FailedWriteLetsAnotherThreadRead()
+        {
+            Directory.Delete(Path.Combine(sAppData, "TouchGadget"));
+            Assert.ThrowsAny<IOException>(() => new AlbumXML().WriteAlbumSetting(new List<AlbumXML.AlbumSettingUnit> { Album("Rock", 1) }, 0));
+
+            Thread xReader = new Thread(() => new AlbumXML().readAlbumSetting(0));
+            xReader.Start();
+            Assert.True(xReader.Join(5000));
         }
 
         [Fact]
