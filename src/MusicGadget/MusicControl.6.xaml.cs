@@ -1274,13 +1274,19 @@ namespace MusicGadget
         {
             //Set Name and Set Album GUID
             GetAlbumArtMutex.WaitOne();
-            if (inMusicAlbum != null)
+            try
             {
-                // Same rule as the WMP callback, using the iTunes list info.
-                if (inMusicAlbum.AlbumInfo.AlbumUri == null || inMusicAlbum.AlbumInfo.AlbumUri.OriginalString == "cdrom.png" || !File.Exists(inMusicAlbum.AlbumInfo.AlbumUri.OriginalString))
+                if (inMusicAlbum != null)
                 {
-                    this.Dispatcher.Invoke(DispatcherPriority.Background, new dlSetAlbumArtItunesDelegate(SetMusicAlbum), inListInfo, inMusicAlbum);
+                    // Same rule as the WMP callback, using the iTunes list info.
+                    if (inMusicAlbum.AlbumInfo.AlbumUri == null || inMusicAlbum.AlbumInfo.AlbumUri.OriginalString == "cdrom.png" || !File.Exists(inMusicAlbum.AlbumInfo.AlbumUri.OriginalString))
+                    {
+                        this.Dispatcher.Invoke(DispatcherPriority.Background, new dlSetAlbumArtItunesDelegate(SetMusicAlbum), inListInfo, inMusicAlbum);
+                    }
                 }
+            }
+            catch (Exception)
+            {
             }
             GetAlbumArtMutex.ReleaseMutex();
         }

@@ -856,7 +856,7 @@ namespace MusicGadget
             }
             catch (Exception)
             {
-                // The caller falls back to the previous player.
+                // The callers fall back to another player.
                 throw;
             }
         }
