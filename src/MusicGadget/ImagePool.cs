@@ -687,14 +687,17 @@ namespace MusicGadget
                 for (int i = iMediaListStart; i < iTunesList.Count; i++)
                 {
                     IITPlaylist inPlaylist = iTunesList[1 + i];
-                    // Only the album's own playlist is added, as for WMP.
-                    if (inPlaylist.Kind == ITPlaylistKind.ITPlaylistKindUser && new ListInfoItunes(inPlaylist).GUID == inMusicAlbum.AlbumInfo.AlbumGUID)
+                    if (inPlaylist.Kind == ITPlaylistKind.ITPlaylistKindUser)
                     {
                         ListInfoItunes li = new ListInfoItunes(inPlaylist);
-                        lGUIDTable_iTunes.Add(li.GUID);
-                        lListName_iTunes.Add(li.Name);
-                        lListInfo_iTunes.Add(li);
-                        return;
+                        // Only the album's own playlist is added, as for WMP.
+                        if (li.GUID == inMusicAlbum.AlbumInfo.AlbumGUID)
+                        {
+                            lGUIDTable_iTunes.Add(li.GUID);
+                            lListName_iTunes.Add(li.Name);
+                            lListInfo_iTunes.Add(li);
+                            return;
+                        }
                     }
                 }
             }

@@ -22,8 +22,7 @@ namespace MusicGadget
         #region 資料清單互動Function
         /// <summary>
         /// Switches the bar to player 0 (WMP) or 1 (iTunes). Any other value skips both branches
-        /// but still runs the shared steps below. Exceptions are swallowed, so a failure midway
-        /// leaves the switch half applied.
+        /// but still runs the shared steps below. A failure midway is rethrown to the caller.
         /// </summary>
         private void SettingSelectBarDataForEditPlayList(int selectPlayer)//資料清單播放媒體功能
         {
@@ -900,15 +899,7 @@ namespace MusicGadget
                 // xAlbumSettingArray.
                 foreach (var vv in xAlbumSettingArray)
                 {
-                    if (vv != null)
-                    {
-                        if (vv.GUID != null)
-                        {
-                            tmp.Add(vv.GUID);
-                            continue;
-                        }
-                    }
-                    tmp.Add(null);
+                    tmp.Add(vv != null ? vv.GUID : null);
                 }
                 foreach (var mAlbums in inMusicAlbums)
                 {
