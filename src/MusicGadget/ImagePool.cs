@@ -23,11 +23,11 @@ namespace MusicGadget
     {
         private WindowsMediaPlayerClass WMP;
         private iTunesApp itunes;
-        private AlbumArtEventHandler j;
+        private AlbumArtEventHandler xAlbumArtFinded;
         public List<ListInfo> lListInfo = new List<ListInfo>();
         public List<ListInfoItunes> lListInfo_iTunes = new List<ListInfoItunes>();
-        private AlbumArtWMPFindHandler k;
-        private AlbumArtiTunesFindHandler l;
+        private AlbumArtWMPFindHandler xAlbumArtWMPFind;
+        private AlbumArtiTunesFindHandler xAlbumArtiTunesFind;
         /// <summary>
         /// lGUIDTable, lListName and lListInfo are parallel lists, and index n in each must
         /// describe the same playlist. The iTunes lists follow the same rule.
@@ -64,12 +64,12 @@ namespace MusicGadget
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.j += value;
+                this.xAlbumArtFinded += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.j -= value;
+                this.xAlbumArtFinded -= value;
             }
         }
         public event AlbumArtWMPFindHandler AlbumArtWMPFind
@@ -77,12 +77,12 @@ namespace MusicGadget
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.k += value;
+                this.xAlbumArtWMPFind += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.k -= value;
+                this.xAlbumArtWMPFind -= value;
             }
         }
         public event AlbumArtiTunesFindHandler AlbumArtiTunesFind
@@ -90,12 +90,12 @@ namespace MusicGadget
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.l += value;
+                this.xAlbumArtiTunesFind += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.l -= value;
+                this.xAlbumArtiTunesFind -= value;
             }
         }
 
@@ -157,7 +157,7 @@ namespace MusicGadget
             }
             string ss = "";
 
-            bool bJP = false;
+            bool bFound = false;
             int ic = -1;
             // -1 means "count not read yet", and the read is retried every 10 ms until it
             // succeeds. An empty playlist gives 0, which ends the wait and skips the scan.
@@ -174,18 +174,18 @@ namespace MusicGadget
             }
             for (int i = 0; i < ic; i++)
             {
-                if (!bJP)
+                if (!bFound)
                 {
                     ss = sGetAlbumURL(inPlaylist[i]);
                     if (ss != "cdrom.png")
                     {
-                        bJP = true;
+                        bFound = true;
                         break;
                     }
                 }
 
             }
-            if (!bJP)
+            if (!bFound)
                 ss = "cdrom.png";
             return ss;
         }
@@ -198,8 +198,8 @@ namespace MusicGadget
         private string GetPlaylistAlbum(MusicAlbum inMusicAlbum)
         {
             string ss = "";
-            bool bJP = false;
-            bool bIE = false;
+            bool bFound = false;
+            bool bSaveFailed = false;
             sFilePath = Environment.GetEnvironmentVariable("APPDATA") + "\\" + "TouchGadget" + "\\";
             sFilePath = sFilePath.Replace("file:\\", "");
             if (itunes != null)
@@ -225,21 +225,21 @@ namespace MusicGadget
                         catch (Exception ex)
                         {
                             // After a save error this call returns the placeholder.
-                            bIE = true;
+                            bSaveFailed = true;
                             ss = "cdrom.png";
                         }
                     }
-                    if (!bIE)
+                    if (!bSaveFailed)
                     {
-                        bJP = true;
+                        bFound = true;
                         break;
                     }
                 }
             }
-            if (!bJP)
+            if (!bFound)
             {
                 ss = "cdrom.png";
-                bJP = true;
+                bFound = true;
             }
 
             return ss;
@@ -501,9 +501,9 @@ namespace MusicGadget
 
                                     // Raised on the background thread, so handlers that touch WPF
                                     // elements must marshal to the UI thread.
-                                    if (k != null)
+                                    if (xAlbumArtWMPFind != null)
                                     {
-                                        k(lListInfo[xClassIndex], inMusicAlbum);
+                                        xAlbumArtWMPFind(lListInfo[xClassIndex], inMusicAlbum);
                                     }
                                 }
                             }
@@ -539,9 +539,9 @@ namespace MusicGadget
                         lListInfo_iTunes[xClassIndex].AlbumArtUri = new Uri(xUriString, UriKind.RelativeOrAbsolute);
                         if (inMusicAlbum != null)
                         {
-                            if (l != null)
+                            if (xAlbumArtiTunesFind != null)
                             {
-                                l(lListInfo_iTunes[xClassIndex], inMusicAlbum);
+                                xAlbumArtiTunesFind(lListInfo_iTunes[xClassIndex], inMusicAlbum);
                             }
                         }
                     }
@@ -790,10 +790,9 @@ namespace MusicGadget
                 IWMPMedia item = collection[i];
                 if (item.sourceURL == xGUID)
                 {
-                    int idx = lGUIDTable.IndexOf(inMusicAlbum.AlbumInfo.AlbumGUID);
                     AlbumListChangeInfo  hadChanged = lListInfo[xClassIndex].GetChangeInfo(item);
                     MusicAlbumSettingInfo xMusicAlbum = new MusicAlbumSettingInfo();
-                    xMusicAlbum.inGUID = lListInfo[idx].GUID;
+                    xMusicAlbum.inGUID = lListInfo[xClassIndex].GUID;
                     xMusicAlbum.inAlbumText = inMusicAlbum.AlbumInfo.AlbumText;
                     xMusicAlbum.inAlbumUri = inMusicAlbum.AlbumInfo.AlbumUri;
                     xMusicAlbum.inMusicAlbumType = inMusicAlbum.AlbumInfo.AlbumType;

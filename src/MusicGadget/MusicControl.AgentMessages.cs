@@ -54,8 +54,7 @@ namespace MusicGadget
                     else if ((Remoting.RemoteMsg)msg == Remoting.RemoteMsg.DoPlayStateChange)
                     {
                         this.Dispatcher.BeginInvoke(new PlayStateChangeDelegate(PlayStateChangeFunction), IRemotingClient.sCurrentPlayState());
-                        bool objSender = (bool)sender;
-                        if (objSender)
+                        if ((bool)sender)
                         {
                             // Queued after the play-state update at the same priority, so the
                             // album re-read runs after PlayStateChangeFunction.
@@ -307,7 +306,7 @@ namespace MusicGadget
                 {
                     bIsAlbumInfoSaveDone = false;
                     Debug.WriteLine("Begin Save !!!!!! ");
-                    AlbumXML tmpski = new AlbumXML();//0:Wmp 1:Itunes 2:Nothing
+                    AlbumXML albumSetting = new AlbumXML();//0:Wmp 1:Itunes 2:Nothing
 
                     lAlbumList.Clear();
                     for (int n = 0; n < xMusicAlbum.Length; n++)
@@ -337,7 +336,7 @@ namespace MusicGadget
                         }
                         lAlbumList.Add(xMine);
                     }
-                    tmpski.WriteAlbumSetting(lAlbumList, (int)Player);
+                    albumSetting.WriteAlbumSetting(lAlbumList, (int)Player);
 
                     lPlayerSettingList.Clear();
                     PlayerSettingXML playerSetting = new PlayerSettingXML();
@@ -375,13 +374,13 @@ namespace MusicGadget
                 lPlayerSettingList.Clear();
                 lPlayerSettingList = playerSetting.readAlbumSetting(Player);
 
-                AlbumXML tmpski = new AlbumXML();
+                AlbumXML albumSetting = new AlbumXML();
                 lAlbumList.Clear();
-                lAlbumList = tmpski.readAlbumSetting(Player);
+                lAlbumList = albumSetting.readAlbumSetting(Player);
 
                 if (lPlayerSettingList.Count > 0)
                 {
-                    dCurrendSpeed = (double)lPlayerSettingList[0].Speed;
+                    dCurrendSpeed = lPlayerSettingList[0].Speed;
                     // A stored speed above 100 is replaced by 50.0. An empty settings list leaves
                     // the current speed and volume unchanged.
                     if (dCurrendSpeed > 100)
@@ -390,7 +389,7 @@ namespace MusicGadget
                     }
                     selectBar.dDefaultSpeedValue = dCurrendSpeed;
                     IRemotingClient.GetConnectCount(ref iIRemotingClientCount);
-                    iVolume = (int)lPlayerSettingList[0].Volume;
+                    iVolume = lPlayerSettingList[0].Volume;
                 }
 
                 if (xMusicAlbum != null)
@@ -441,9 +440,9 @@ namespace MusicGadget
                                 // which gives about 337 to 560. The angle is 260 + i * Base
                                 // degrees, converted to radians. With Base 20, album 2 sits at 300
                                 // degrees. Both axes are centred on Portal_Width / 2.
-                                AlbumOutX = AlbumOutW * (double)(xRandom.Next(150, 250)) / 200.0;
-                                xAlbumArrayListUnit.outX = AlbumOutX * (double)Math.Sin((AlbumOutAngle + (double)i * Base) / 180 * 3.1415926) + Portal_Width / 2.0 - xMusicAlbum[i].Width / 2.0;
-                                xAlbumArrayListUnit.outY = AlbumOutX * (double)Math.Cos((AlbumOutAngle + (double)i * Base) / 180 * 3.1415926) + Portal_Width / 2.0 - xMusicAlbum[i].Height / 2.0;
+                                AlbumOutX = AlbumOutW * xRandom.Next(150, 250) / 200.0;
+                                xAlbumArrayListUnit.outX = AlbumOutX * Math.Sin((AlbumOutAngle + i * Base) / 180 * 3.1415926) + Portal_Width / 2.0 - xMusicAlbum[i].Width / 2.0;
+                                xAlbumArrayListUnit.outY = AlbumOutX * Math.Cos((AlbumOutAngle + i * Base) / 180 * 3.1415926) + Portal_Width / 2.0 - xMusicAlbum[i].Height / 2.0;
                             }
                             // Home position: centred horizontally, with the top at Height minus
                             // 3/4 of the album height, so the bottom quarter lies below the
@@ -1038,11 +1037,11 @@ namespace MusicGadget
                             xMusicAlbum[i].HitParent += new MusicAlbum.HitParentHandler(MusicControl_HitParent);
                             for (int j = 0; j < xAlbumSettingArray.Count; j++)
                             {
-                                if (((AlbumArrayListUnit)xAlbumSettingArray[j]).GUID == xMusicAlbum[i].AlbumInfo.AlbumGUID)
+                                if (xAlbumSettingArray[j].GUID == xMusicAlbum[i].AlbumInfo.AlbumGUID)
                                 {
                                     System.Random xRandom = new Random(DateTime.Now.Millisecond);
-                                    ((AlbumArrayListUnit)xAlbumSettingArray[j]).outX = xRandom.Next(-150, -100);
-                                    ((AlbumArrayListUnit)xAlbumSettingArray[j]).outY = xRandom.Next(-150, -100);
+                                    xAlbumSettingArray[j].outX = xRandom.Next(-150, -100);
+                                    xAlbumSettingArray[j].outY = xRandom.Next(-150, -100);
                                 }
                             }
                             // Albums fade back, the array is rebuilt with the album now outside,

@@ -261,11 +261,10 @@ namespace MusicGadget
                 if (bIsSmall && !bHasOffSet)
                 {
                     bIsSmall = false;
-                    MusicControl MYmediaPlayer = this;
                     selectBar.SetSmall(bIsSmall);
                     //----- 測試新最大化動畫-----
 
-                    (FindResource("sbMaximum") as Storyboard).Begin(MYmediaPlayer, true);
+                    (FindResource("sbMaximum") as Storyboard).Begin(this, true);
                 }
 
                 DoScatteredModeEvent(true,false);
@@ -275,10 +274,6 @@ namespace MusicGadget
 
             }
         }
-
-        #region  --- Init ---
-
-        #endregion
 
         private void SelectCurrentPlayingAlbum()
         {

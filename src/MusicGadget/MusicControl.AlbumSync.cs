@@ -627,14 +627,14 @@ namespace MusicGadget
                 {
                     #region 有新的專輯被加入
                     MusicAlbum[] tmpMusicAlbum = new MusicAlbum[lPlayLists.Count];
-                    System.Collections.Generic.List<string> old = new System.Collections.Generic.List<string>();
+                    System.Collections.Generic.List<string> tmpPlayListsGUIDList = new System.Collections.Generic.List<string>();
                     selectBar.ClearBar();
                     iNumAlbumOutside = 0;
                     System.Collections.Generic.List<Remoting.ListUnit> lAddList = new System.Collections.Generic.List<Remoting.ListUnit>();
                     //建立tmpPlayListsGUIDList
                     foreach (var v in lPlayLists)
                     {
-                        old.Add(v.AlbumGUID);
+                        tmpPlayListsGUIDList.Add(v.AlbumGUID);
                     }
                     for (int ip = 0; ip < lPlayLists.Count; ip++)
                     {
@@ -646,12 +646,12 @@ namespace MusicGadget
                         // at the same position.
                         if (ip < xMusicAlbum.Length - 1)
                         {
-                            index = old.IndexOf(xMusicAlbum[ip].AlbumInfo.AlbumGUID);
+                            index = tmpPlayListsGUIDList.IndexOf(xMusicAlbum[ip].AlbumInfo.AlbumGUID);
                             bCreateFlag = true;
                         }
                         if (ip == xMusicAlbum.Length - 1)
                         {
-                            index = old.IndexOf(lPlayLists[ip].AlbumGUID);
+                            index = tmpPlayListsGUIDList.IndexOf(lPlayLists[ip].AlbumGUID);
                             bCreateFlag = true;
                         }
                         if (ip > xMusicAlbum.Length - 1 && index > -1)

@@ -222,8 +222,8 @@ namespace MusicGadget
                             {
                                 if (xMusicAlbum[arrayCount].AlbumInfo.AlbumID == 1)
                                 {
-                                    double aa = Canvas.GetLeft(xMusicAlbum[arrayCount]);
-                                    double bb = Canvas.GetTop(xMusicAlbum[arrayCount]);
+                                    double dAlbumLeft = Canvas.GetLeft(xMusicAlbum[arrayCount]);
+                                    double dAlbumTop = Canvas.GetTop(xMusicAlbum[arrayCount]);
                                     xMusicAlbum[arrayCount].AlbumTextBlockVisibility = Visibility.Visible;
                                     try
                                     {
@@ -240,7 +240,7 @@ namespace MusicGadget
                                         // Double.Equals treats NaN as equal to NaN. An album with
                                         // no position is pinned at 100,100. Otherwise it stays
                                         // where it is and its target becomes that spot.
-                                        if (aa.Equals(Double.NaN) || bb.Equals(Double.NaN))
+                                        if (dAlbumLeft.Equals(Double.NaN) || dAlbumTop.Equals(Double.NaN))
                                         {
                                             xAlbumSettingArray[arrayCount].targetX = 100;
                                             xAlbumSettingArray[arrayCount].targetY = 100;
@@ -249,10 +249,10 @@ namespace MusicGadget
                                         }
                                         else
                                         {
-                                            xAlbumSettingArray[arrayCount].targetX = aa;
-                                            xAlbumSettingArray[arrayCount].targetY = bb;
-                                            Canvas.SetLeft(xMusicAlbum[arrayCount], aa);
-                                            Canvas.SetTop(xMusicAlbum[arrayCount], bb);
+                                            xAlbumSettingArray[arrayCount].targetX = dAlbumLeft;
+                                            xAlbumSettingArray[arrayCount].targetY = dAlbumTop;
+                                            Canvas.SetLeft(xMusicAlbum[arrayCount], dAlbumLeft);
+                                            Canvas.SetTop(xMusicAlbum[arrayCount], dAlbumTop);
                                         }
                                     }
 
@@ -637,7 +637,7 @@ namespace MusicGadget
                         // Start point: centred horizontally, with the album's top three quarters
                         // of its height above the control's bottom edge.
                         newAlbumArrayListUnit.originX = this.Width / 2 - xMusicAlbum[arrayCount].Width / 2;
-                        newAlbumArrayListUnit.originY = this.Height - (xMusicAlbum[arrayCount].Height * 3 / 4); ;
+                        newAlbumArrayListUnit.originY = this.Height - (xMusicAlbum[arrayCount].Height * 3 / 4);
                         newAlbumArrayListUnit.angle = 0;
                         newAlbumArrayListUnit.bIsAnimationDone = false;
                         newAlbumArrayListUnit.dPowerFactor = 1;
@@ -811,7 +811,7 @@ namespace MusicGadget
 
                 if (this.bDoubleClickTimeStart == false)
                 {
-                    this.dispatcherDoubleClickTimer.Start(); ;
+                    this.dispatcherDoubleClickTimer.Start();
                 }
 
                 // Every press starts a drag and records where the album started.
@@ -907,7 +907,7 @@ namespace MusicGadget
                 
                 if (!bPortalMode)
                 {
-                    this.a();
+                    this.WaitForSaveThread();
                 }
 
                 if (this.iIRemotingClientCount <= 2 && !bPortalMode)

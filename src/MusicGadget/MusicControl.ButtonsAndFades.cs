@@ -838,7 +838,7 @@ namespace MusicGadget
                 MouseDownTime = DateTime.Now; //記錄滑鼠按下的時間
                 //以按下的時間產生遞增的Z-index
                 int now = (int)((DateTime.Now.Ticks >> 10) & 0x7FFFFFFFL);
-                Panel.SetZIndex((UIElement)this, now);//設定Z-index
+                Panel.SetZIndex(this, now);//設定Z-index
 
                 //抓目前滑鼠的位置(getcursorposition作用相同)
                 pMouseInitialPoint = Mouse.GetPosition(this.Parent as Window);

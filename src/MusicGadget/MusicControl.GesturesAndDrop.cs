@@ -962,14 +962,12 @@ namespace MusicGadget
                 }
 
 
-                MusicAlbumType tempAlbumType = albumType;
-
                 Uri AlbumUri = new Uri(path, UriKind.RelativeOrAbsolute);
 
-                if (AlbumUri == (Uri)null || tempAlbumType == MusicAlbumType.Normal)
+                if (AlbumUri == null || albumType == MusicAlbumType.Normal)
                     AlbumUri = new Uri("cdrom.png", UriKind.RelativeOrAbsolute);
                 // WMP albums carry no iTunes IDs, so zeros are passed.
-                inMusicAlbum.SetAlbumInfo(tempAlbumType,
+                inMusicAlbum.SetAlbumInfo(albumType,
                                                       AlbumUri,
                                                       albumTitle,
                                                       inMusicAlbum.AlbumInfo.AlbumID,
@@ -1008,13 +1006,11 @@ namespace MusicGadget
 
                 }
 
-                MusicAlbumType tempAlbumType = albumType;
-
                 Uri AlbumUri = new Uri(path, UriKind.RelativeOrAbsolute);
 
-                if (AlbumUri == (Uri)null || tempAlbumType == MusicAlbumType.Normal)
+                if (AlbumUri == null || albumType == MusicAlbumType.Normal)
                     AlbumUri = new Uri("cdrom.png", UriKind.RelativeOrAbsolute);
-                inMusicAlbum.SetAlbumInfo(tempAlbumType,
+                inMusicAlbum.SetAlbumInfo(albumType,
                                                       AlbumUri,
                                                       albumTitle,
                                                       inMusicAlbum.AlbumInfo.AlbumID,
@@ -1106,7 +1102,7 @@ namespace MusicGadget
                     {
                         // Only albums still showing no art or the placeholder are filled, and not
                         // while a single dropped song is playing.
-                        if (xMusicAlbum[i].AlbumInfo.AlbumUri == (Uri)null ||
+                        if (xMusicAlbum[i].AlbumInfo.AlbumUri == null ||
                            xMusicAlbum[i].AlbumInfo.AlbumUri.OriginalString == "cdrom.png")
                         {
                             if (preMenuItemName == (int)PlayerSelected.WMP && !bIsPlayingDropOneSong)
@@ -1162,13 +1158,12 @@ namespace MusicGadget
                 }
 
 
-                double X = Canvas.GetLeft(selectBar); ;
-                double Y = Canvas.GetTop(selectBar);;
+                double X = Canvas.GetLeft(selectBar);
+                double Y = Canvas.GetTop(selectBar);
                 double toWidth = X + selectBar.Width;
                 double toHeight = Y + selectBar.Height;
 
                 Point MousePosition = e.GetPosition(this);
-                MousePosition = e.GetPosition(this); ;
 
                 // The bounds are strict, so a release exactly on the selectBar edge counts as
                 // outside and triggers a save.

@@ -21,7 +21,7 @@ namespace MusicGadget
         /// <summary>
         /// Waits for the album save started last, so the player is closed after its settings are written.
         /// </summary>
-        void a()
+        void WaitForSaveThread()
         {
             if (SaveThread != null)
             {

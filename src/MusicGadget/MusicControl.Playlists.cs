@@ -255,7 +255,7 @@ namespace MusicGadget
                                                     0,
                                                     0,
                                                     0,
-                                                    (UIElement)this,
+                                                    this,
                                                     lPlayLists[i].AlbumGUID,
                                                     bPortalMode);
                         // Only albums that lie outside the bar get the drag and disc-hit handlers
@@ -312,7 +312,7 @@ namespace MusicGadget
                                                     lPlayLists[i].playlistID,
                                                     lPlayLists[i].trackID,
                                                     lPlayLists[i].trackdatabaseID,
-                                                    (UIElement)this,
+                                                    this,
                                                     lPlayLists[i].AlbumGUID,
                                                     bPortalMode);
 
@@ -545,7 +545,7 @@ namespace MusicGadget
                                                             0,
                                                             0,
                                                             0,
-                                                            (UIElement)this,
+                                                            this,
                                                             xMusicAlbum[i].AlbumInfo.AlbumGUID,
                                                             bPortalMode);
                             }
@@ -559,7 +559,7 @@ namespace MusicGadget
                                                             xMusicAlbum[i].AlbumInfo.PlaylistID,
                                                             xMusicAlbum[i].AlbumInfo.TrackID,
                                                             xMusicAlbum[i].AlbumInfo.TrackdatabaseID,
-                                                            (UIElement)this,
+                                                            this,
                                                             xMusicAlbum[i].AlbumInfo.AlbumGUID,
                                                             bPortalMode);
                             }

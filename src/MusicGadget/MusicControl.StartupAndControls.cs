@@ -378,9 +378,9 @@ namespace MusicGadget
                         // Converts the click's X position to seconds. Clicking at X 50 on a
                         // 200-wide canvas with a 240 s track gives 60 s. The seek happens at once,
                         // and dTagTime keeps the position for mouse-up.
-                        double f = ((e.GetPosition(canvasTime).X / canvasTime.Width) * IRemotingClient.dCurrentMediaDuration());
-                        this.dTagTime = f;
-                        IRemotingClient.SetWMPCurrentPostion(f);
+                        double dSeekTime = ((e.GetPosition(canvasTime).X / canvasTime.Width) * IRemotingClient.dCurrentMediaDuration());
+                        this.dTagTime = dSeekTime;
+                        IRemotingClient.SetWMPCurrentPostion(dSeekTime);
                         // Stop then Start restarts the hide countdown from zero, so the controls
                         // stay up while the user interacts.
                         this.dispatcherBtnHiddenTimer.Stop();
@@ -426,16 +426,16 @@ namespace MusicGadget
                     HiddenBtnTimeStart();
                     double _dTotallTime = IRemotingClient.dCurrentMediaDuration();
                     double _dGetToWhereTag = dTagTime;
-                    double ts;
+                    double dProgressRatio;
                     // The bounds are strict. A position at 0, or at or past the track end, leaves
                     // the bar and handle where they were. Moving only updates the bar; the player
                     // seeks on mouse-up.
                     if (_dGetToWhereTag < _dTotallTime && _dGetToWhereTag > 0)
                     {
-                        ts = _dGetToWhereTag / _dTotallTime;
+                        dProgressRatio = _dGetToWhereTag / _dTotallTime;
                         // The usable length excludes half the handle. TimePath 200 and a handle of
-                        // 20 give 190, so the halfway point (ts 0.5) gives a width of 95.
-                        recProgress.Width = (TimePath.Width - (canvasTimeHander.Width / 2)) * (ts);
+                        // 20 give 190, so the halfway point (ratio 0.5) gives a width of 95.
+                        recProgress.Width = (TimePath.Width - (canvasTimeHander.Width / 2)) * dProgressRatio;
                         this.CheckrecProgressWidth();
                         // Centres the handle on the right end of the bar.
                         Canvas.SetLeft(canvasTimeHander, (Canvas.GetLeft(recProgress) + (recProgress.Width) - (canvasTimeHander.Width / 2)));
@@ -613,8 +613,7 @@ namespace MusicGadget
                 if (bDragTime && (IRemotingClient.sCurrentMediaName()!=null && !bCurrentAlbumHadBeenDeleted) && e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
                 {
                     // Unlike canvasTime_MouseMove, this seeks on every move while dragging.
-                    double f = ((e.GetPosition(canvasTime).X / canvasTime.Width) * IRemotingClient.dCurrentMediaDuration());
-                    IRemotingClient.SetWMPCurrentPostion(f ); 
+                    IRemotingClient.SetWMPCurrentPostion((e.GetPosition(canvasTime).X / canvasTime.Width) * IRemotingClient.dCurrentMediaDuration());
 
                     this.dispatcherBtnHiddenTimer.Stop();
                     this.dispatcherBtnHiddenTimer.Start();
