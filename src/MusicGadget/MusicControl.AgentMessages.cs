@@ -344,7 +344,7 @@ namespace MusicGadget
                     xPlayerSettingMine.Speed = dCurrendSpeed;
                     xPlayerSettingMine.Volume = IRemotingClient.iCurrentVolume();
                     lPlayerSettingList.Add(xPlayerSettingMine);
-                    playerSetting.WriteAlbumSetting(lPlayerSettingList, (int)Player);
+                    playerSetting.WritePlayerSetting(lPlayerSettingList, (int)Player);
 
                     bIsAlbumInfoSaveDone = true;
                 }
@@ -372,7 +372,7 @@ namespace MusicGadget
             {
                 PlayerSettingXML playerSetting = new PlayerSettingXML();
                 lPlayerSettingList.Clear();
-                lPlayerSettingList = playerSetting.readAlbumSetting(Player);
+                lPlayerSettingList = playerSetting.readPlayerSetting(Player);
 
                 AlbumXML albumSetting = new AlbumXML();
                 lAlbumList.Clear();

@@ -138,9 +138,9 @@ namespace MusicGadget
 
                 foreach (string country in Countrys)
                 {
-                    string zh_CN_Stirng = UICulture.ToString();
+                    string sCultureName = UICulture.ToString();
 
-                    if (zh_CN_Stirng.ToLower().IndexOf(country) > -1)
+                    if (sCultureName.ToLower().IndexOf(country) > -1)
                     {
                         selectBar.btnMusicListEdit.Width = 220;
                         selectBar.BtnCanvasMusicListEdit.Width = 220;
@@ -151,9 +151,9 @@ namespace MusicGadget
                         selectBar.tbEditPlaylist.Width = 180;
 
                         if (
-                            (zh_CN_Stirng.ToLower().IndexOf("fi") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("tr") > -1) || 
-                            (zh_CN_Stirng.ToLower().IndexOf("nl") > -1))
+                            (sCultureName.ToLower().IndexOf("fi") > -1) ||
+                            (sCultureName.ToLower().IndexOf("tr") > -1) || 
+                            (sCultureName.ToLower().IndexOf("nl") > -1))
                         {
                             selectBar.btnMusicListEdit.Width = 260;
                             selectBar.BtnCanvasMusicListEdit.Width = 260;
@@ -168,7 +168,7 @@ namespace MusicGadget
                             Canvas.SetLeft(selectBar.tbSpinningSpeed, Canvas.GetLeft(selectBar.tbSpinningSpeed) + 60);
                         }
 
-                        if (zh_CN_Stirng.ToLower().IndexOf("ja") > -1)
+                        if (sCultureName.ToLower().IndexOf("ja") > -1)
                         {
                             selectBar.btnMusicListEdit.Width = 240;
                             selectBar.BtnCanvasMusicListEdit.Width = 240;
@@ -184,15 +184,15 @@ namespace MusicGadget
                     }
 
                     if (country == Countrys[0] && (
-                            (zh_CN_Stirng.ToLower().IndexOf("ru") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("pl") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("el") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("sv") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("lt") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("it") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("hu") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("no") > -1) ||
-                            (zh_CN_Stirng.ToLower().IndexOf("bg") > -1)))
+                            (sCultureName.ToLower().IndexOf("ru") > -1) ||
+                            (sCultureName.ToLower().IndexOf("pl") > -1) ||
+                            (sCultureName.ToLower().IndexOf("el") > -1) ||
+                            (sCultureName.ToLower().IndexOf("sv") > -1) ||
+                            (sCultureName.ToLower().IndexOf("lt") > -1) ||
+                            (sCultureName.ToLower().IndexOf("it") > -1) ||
+                            (sCultureName.ToLower().IndexOf("hu") > -1) ||
+                            (sCultureName.ToLower().IndexOf("no") > -1) ||
+                            (sCultureName.ToLower().IndexOf("bg") > -1)))
                     {
                         Canvas.SetLeft(selectBar.btnSpeed, Canvas.GetLeft(selectBar.btnSpeed) + 3);
                     }

@@ -848,7 +848,7 @@ namespace MusicGadget
             }
         }
 
-        private void myWorker2_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void myWorkerDropInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ThreadStart callback = delegate()
             {
@@ -862,7 +862,7 @@ namespace MusicGadget
         
         }
 
-        private void myWorker2_DoWork(object sender, DoWorkEventArgs e)
+        private void myWorkerDropInfo_DoWork(object sender, DoWorkEventArgs e)
         {
             try
             {
@@ -884,13 +884,13 @@ namespace MusicGadget
                 if (this.AllowDrop == true)
                 {
                     // AllowDrop doubles as a busy flag. It is cleared here and set back in
-                    // myWorker2_RunWorkerCompleted or on an early return in GetDropInfo, so drops
-                    // that arrive meanwhile are ignored.
+                    // myWorkerDropInfo_RunWorkerCompleted or on an early return in GetDropInfo, so
+                    // drops that arrive meanwhile are ignored.
                     this.AllowDrop = false;
                    
                         DragHandler = e;
                         bGetDrop = false;
-                         myWorker2.RunWorkerAsync();
+                         myWorkerDropInfo.RunWorkerAsync();
                   
                  }
 

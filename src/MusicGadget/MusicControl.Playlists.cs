@@ -793,7 +793,7 @@ namespace MusicGadget
                 }
                 else
                 {
-                    songName.Text = (str);
+                    songName.Text = str;
                 }
                 // This runs later on the dispatcher, after the method returns. Only albums with
                 // AlbumID 1 are highlighted, but the GUID is updated for any album that matches.

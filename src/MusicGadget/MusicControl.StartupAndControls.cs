@@ -85,8 +85,8 @@ namespace MusicGadget
             xImagePool.AlbumArtiTunesFind += new ImagePool.AlbumArtiTunesFindHandler(xImagePool_AlbumArtiTunesFind);
             xImagePool.AlbumArtWMPFind += new ImagePool.AlbumArtWMPFindHandler(xImagePool_AlbumArtWMPFind);
             //入口初始化
-            myWorker2.DoWork += new DoWorkEventHandler(myWorker2_DoWork);
-            myWorker2.RunWorkerCompleted += new RunWorkerCompletedEventHandler(myWorker2_RunWorkerCompleted);
+            myWorkerDropInfo.DoWork += new DoWorkEventHandler(myWorkerDropInfo_DoWork);
+            myWorkerDropInfo.RunWorkerCompleted += new RunWorkerCompletedEventHandler(myWorkerDropInfo_RunWorkerCompleted);
 
             myWorkerLunchCDUI.DoWork += new DoWorkEventHandler(myWorkerLunchCDUI_DoWork);
             myWorkerLunchCDUI.RunWorkerCompleted += new RunWorkerCompletedEventHandler(myWorkerLunchCDUI_RunWorkerCompleted);

@@ -211,7 +211,7 @@ namespace MusicGadget
         List<PlayerSettingUnit> lPlayerSettingList = new List<PlayerSettingUnit>();
         ImagePool xImagePool = new ImagePool();
         BackgroundWorker myWorker = new BackgroundWorker();
-        BackgroundWorker myWorker2 = new BackgroundWorker();
+        BackgroundWorker myWorkerDropInfo = new BackgroundWorker();
         BackgroundWorker myWorkerLunchCDUI = new BackgroundWorker();
         List<string> lGetListAlbumArt = new List<string>();
         string[] Countrys = new string[] { "de", "it", "ja", "pt", "es", "sv", "cs", "el", "ru", "bg", "lv", "et", "lt", "sk", "sl", "ko", "fi", "tr", "nl", "hu", "no", "bg" };
@@ -229,7 +229,7 @@ namespace MusicGadget
                 // so repeated starts do not fail here.
                 if (!File.Exists(TGdirectory))
                 {
-                    DirectoryInfo TGdir = Directory.CreateDirectory(TGdirectory);
+                    Directory.CreateDirectory(TGdirectory);
                 }
                 bPortalMode = bIsPortalMode;
                 // Must run before the portal block below, which hides buttons that exist only
@@ -514,7 +514,7 @@ namespace MusicGadget
 
         public InkCanvas MovAbleObject
         {
-            get { if (MoveTarget != null) return (MoveTarget); return null; }
+            get { return MoveTarget; }
         }
 
         string sselectbarwmptext = null;
@@ -571,7 +571,7 @@ namespace MusicGadget
                 selectBar.AddMenuClickedHandler(new MenuEventHandler(MenuClickedHandler));
                 selectBar.AddSpeedChangedHandler(new SpeedEventHandler(SpeedChangeHandler));
                 selectBar.DelCheckIsAlbumDelete = new CheckIsAlbumDeleteDelegate(ForSelectBarCheckIsAlbumDeleteFunction);
-                selectBar.DelCheckIsAlbumAdd = new CheckIsAlbumAddDelegate(ClearAllSelectBar);
+                selectBar.DelCheckIsAlbumAdd = new CheckIsAlbumAddDelegate(RequestEditPlaylist);
                 selectBar.CloseSelectBar = new CloseSelectBarDelegate(CloseSelectBar);
                 selectBar.FirstTimeHidden();
                 selectBar.dlBarMouseDownDelegateHandler += new SelectBarControl.dlBarMouseDownDelegate(selectBar_dlBarMouseDownDelegateHandler);
@@ -665,7 +665,7 @@ namespace MusicGadget
         /// Wired as the select bar's DelCheckIsAlbumAdd callback. It asks the agent to open
         /// playlist editing.
         /// </summary>
-        void ClearAllSelectBar()
+        void RequestEditPlaylist()
         {
             try
             {

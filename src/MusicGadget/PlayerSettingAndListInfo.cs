@@ -23,7 +23,7 @@ namespace MusicGadget
         /// <summary>
         /// Writes one Album_i element per entry, with a VOLUME and a SPEED child, in list order.
         /// </summary>
-        public void WriteAlbumSetting(List<PlayerSettingUnit> list, int Player)
+        public void WritePlayerSetting(List<PlayerSettingUnit> list, int Player)
         {
             XmlTextWriter myxml = null;
 
@@ -34,7 +34,7 @@ namespace MusicGadget
                         + "\\TouchGadget\\";
 
                 // Player 0 selects the WMP file; any other value selects the iTunes file.
-                // readAlbumSetting uses the same mapping.
+                // readPlayerSetting uses the same mapping.
                 if (Player == 0)
                 {
                     dic = dic + "\\WMPPlayerSetting.xml";
@@ -98,7 +98,7 @@ namespace MusicGadget
         #endregion
 
         #region 读取设定档部分 -- 相簿设定
-        public List<PlayerSettingUnit> readAlbumSetting(int Player)
+        public List<PlayerSettingUnit> readPlayerSetting(int Player)
         {
             List<PlayerSettingUnit> list = new List<PlayerSettingUnit>();
             PlayerSettingUnit temp = new PlayerSettingUnit();

@@ -62,11 +62,11 @@ namespace Tests.MusicGadget
         [Fact]
         public void PlayerSetting_ReadsBackEachPlayersVolumesOfAtLeast5()
         {
-            new PlayerSettingXML().WriteAlbumSetting(new List<PlayerSettingXML.PlayerSettingUnit> { new PlayerSettingXML.PlayerSettingUnit { Volume = 3, Speed = 1.5 }, new PlayerSettingXML.PlayerSettingUnit { Volume = 6, Speed = 2 } }, 0);
-            new PlayerSettingXML().WriteAlbumSetting(new List<PlayerSettingXML.PlayerSettingUnit> { new PlayerSettingXML.PlayerSettingUnit { Volume = 5, Speed = 0.5 } }, 1);
+            new PlayerSettingXML().WritePlayerSetting(new List<PlayerSettingXML.PlayerSettingUnit> { new PlayerSettingXML.PlayerSettingUnit { Volume = 3, Speed = 1.5 }, new PlayerSettingXML.PlayerSettingUnit { Volume = 6, Speed = 2 } }, 0);
+            new PlayerSettingXML().WritePlayerSetting(new List<PlayerSettingXML.PlayerSettingUnit> { new PlayerSettingXML.PlayerSettingUnit { Volume = 5, Speed = 0.5 } }, 1);
 
-            Assert.Equal(new[] { "5 1.5", "6 2" }, new PlayerSettingXML().readAlbumSetting(0).Select(x => x.Volume + " " + x.Speed));
-            Assert.Equal(new[] { "5 0.5" }, new PlayerSettingXML().readAlbumSetting(1).Select(x => x.Volume + " " + x.Speed));
+            Assert.Equal(new[] { "5 1.5", "6 2" }, new PlayerSettingXML().readPlayerSetting(0).Select(x => x.Volume + " " + x.Speed));
+            Assert.Equal(new[] { "5 0.5" }, new PlayerSettingXML().readPlayerSetting(1).Select(x => x.Volume + " " + x.Speed));
             Assert.True(File.Exists(Path.Combine(sAppData, "TouchGadget", "iTunesPlayerSetting.xml")));
         }
 
@@ -74,7 +74,7 @@ namespace Tests.MusicGadget
         public void MissingFiles_ReadAsEmptyLists()
         {
             Assert.Empty(new AlbumXML().readAlbumSetting(0));
-            Assert.Empty(new PlayerSettingXML().readAlbumSetting(1));
+            Assert.Empty(new PlayerSettingXML().readPlayerSetting(1));
         }
     }
 }
