@@ -181,7 +181,7 @@ namespace MusicGadget
                                 tmrSongText.Stop();
                                 // Albums come forward only when nothing is being dragged, they are
                                 // not already forward, and iPlayerStatus is 0.
-                                if (!bDragTime && !bAlbumIsFadIn && iPlayerStatus == 0)
+                                if (!bDragTime && !bAlbumIsFadIn && iPlayerStatus == (int)AlbumipControlStatus.PlayerPause)
                                 {
                                     iCurrentStatus = (int)AlbumipControlStatus.PlayerPause;
                                     ResetAlbumPowerFactor();
@@ -970,7 +970,7 @@ namespace MusicGadget
                     return;
                 }
 
-                if (iNowPlayer == 0)
+                if (iNowPlayer == (int)PlayerSelected.WMP)
                 {
                     if (tmpGUID == xCurrentGUID)
                     {

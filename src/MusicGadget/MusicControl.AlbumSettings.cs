@@ -246,8 +246,8 @@ namespace MusicGadget
 
                         if (bAlbumIsFadIn)
                         {
-                            iPlayerStatus = 1;
-                            iCurrentStatus = 1;
+                            iPlayerStatus = (int)AlbumipControlStatus.PlayerPlaying;
+                            iCurrentStatus = (int)AlbumipControlStatus.PlayerPlaying;
 
                             ResetAlbumPowerFactor();
 
@@ -295,7 +295,7 @@ namespace MusicGadget
                             IRemotingClient.sSetCurrentGUID(xCurrentGUID);
                         }
 
-                        if (iNowPlayer == 0 && !bIsPlayingDropOneSong && IRemotingClient.sGetCurrentGUID() == xMusicAlbum[i].AlbumInfo.AlbumGUID )
+                        if (iNowPlayer == (int)PlayerSelected.WMP && !bIsPlayingDropOneSong && IRemotingClient.sGetCurrentGUID() == xMusicAlbum[i].AlbumInfo.AlbumGUID )
                         {
                             if (xMusicAlbum[i].AlbumInfo.AlbumID == 1)
                             {

@@ -33,12 +33,12 @@ namespace MusicGadget
                 IRemotingClient.GetConnectCount(ref iIRemotingClientCount);
                 if (selectPlayer == 0)
                 {/* WMP media Libaray */
-                    preMenuItemName = 0;
+                    preMenuItemName = (int)PlayerSelected.WMP;
                     if(IRemotingClient!=null)
                         UpdataeUI(IRemotingClient.sCurrentPlayState());
                     if (bAlbumIsFadIn)
                     {
-                        iCurrentStatus = 1;
+                        iCurrentStatus = (int)AlbumipControlStatus.PlayerPlaying;
                         ResetAlbumPowerFactor();
                         dispatcherTimer.Start();
                         AlbumFadeOut();
@@ -61,7 +61,7 @@ namespace MusicGadget
                     lAlbumList.Clear();
                     ReadAlbumInfo(0);//讀專輯資訊
                     xImagePool.xNowSelectPlayer = MusicGadget.PlayerSelected.WMP;
-                    iNowPlayer = 0;
+                    iNowPlayer = (int)PlayerSelected.WMP;
                     IRemotingClient.GetConnectCount(ref iIRemotingClientCount);
                     // Only the WMP path pauses, and only with exactly one remote connection.
                     if (iIRemotingClientCount == 1)
@@ -80,12 +80,12 @@ namespace MusicGadget
                 else if (selectPlayer == 1)
                 {
                     /* iTunes Store */
-                    preMenuItemName = 1;
+                    preMenuItemName = (int)PlayerSelected.iTunes;
                     if (IRemotingClient != null)
                         UpdataeUI(IRemotingClient.sCurrentPlayState());
                     if (bAlbumIsFadIn == true)
                     {/* Start Album Animation */
-                        iCurrentStatus = 1;
+                        iCurrentStatus = (int)AlbumipControlStatus.PlayerPlaying;
                         ResetAlbumPowerFactor();
                         dispatcherTimer.Start();
                         AlbumFadeOut();
@@ -103,7 +103,7 @@ namespace MusicGadget
                     }
                     lAlbumList.Clear();
                     ReadAlbumInfo(1);//讀專輯資訊
-                    iNowPlayer = 1;
+                    iNowPlayer = (int)PlayerSelected.iTunes;
                     xImagePool.xNowSelectPlayer = MusicGadget.PlayerSelected.iTunes;
                     CheckIsAlbumAddFunction();
                     ChangePlayerImageAndSongText();//換AlbumArt,SongText
@@ -143,7 +143,7 @@ namespace MusicGadget
                     }
                     // Runs after the name match above, so it reads the GUID that match may have
                     // just set. It applies only to WMP and not while a single dropped song plays.
-                    if(iNowPlayer==0 && !bIsPlayingDropOneSong && IRemotingClient.sGetCurrentGUID() == xMusicAlbum[i].AlbumInfo.AlbumGUID)
+                    if(iNowPlayer==(int)PlayerSelected.WMP && !bIsPlayingDropOneSong && IRemotingClient.sGetCurrentGUID() == xMusicAlbum[i].AlbumInfo.AlbumGUID)
                     {
                         if(xMusicAlbum[i].AlbumInfo.AlbumID==1)
                         {
@@ -160,7 +160,7 @@ namespace MusicGadget
                 {
                     AlbumFadeIn();
                 }
-                if (iNowPlayer == 1)
+                if (iNowPlayer == (int)PlayerSelected.iTunes)
                 {
                     selectBar.ShowiTunesWindowMin();
                 }
@@ -353,7 +353,7 @@ namespace MusicGadget
                         IRemotingClient.Pause();
                         tTmrTimeProgressUpdate.Stop();
                         PlayStateChangeFunction(IRemotingClient.sCurrentPlayState());
-                        if (iNowPlayer == 0)
+                        if (iNowPlayer == (int)PlayerSelected.WMP)
                         {
                             if (((MusicAlbum)sender).AlbumInfo.AlbumGUID == xCurrentGUID)
                             {
@@ -445,7 +445,7 @@ namespace MusicGadget
             {
                 for (int j = 0; j < lPlayLists.Count; j++)
                 {
-                    if (iNowPlayer == 0)
+                    if (iNowPlayer == (int)PlayerSelected.WMP)
                     {
                         if (lPlayLists[j].AlbumGUID != null && lPlayLists[j].AlbumGUID == ((MusicAlbum)sender).AlbumInfo.AlbumGUID)
                         {
@@ -676,7 +676,7 @@ namespace MusicGadget
                                     {
                                         ID = 1;
                                     }
-                                    if (iNowPlayer == 0)
+                                    if (iNowPlayer == (int)PlayerSelected.WMP)
                                     {
                                         tmpMusicAlbum[ik].SetAlbumInfo(xImagePool.AlbumType(strGUID),
                                             xImagePool.AlbumUri(strGUID),
@@ -690,7 +690,7 @@ namespace MusicGadget
                                             lPlayLists[ik].AlbumGUID,
                                             /*ClosePortal || OpenPortal*/bPortalMode);
                                     }
-                                    else if (iNowPlayer == 1)
+                                    else if (iNowPlayer == (int)PlayerSelected.iTunes)
                                     {
                                         tmpMusicAlbum[ik].SetAlbumInfo(xImagePool.AlbumType(strGUID),
                                             xImagePool.AlbumUri(strGUID),
@@ -745,7 +745,7 @@ namespace MusicGadget
                                     {
                                         tmpAUri = new Uri("cdrom.png", UriKind.RelativeOrAbsolute);
                                     }
-                                    if (iNowPlayer == 0)
+                                    if (iNowPlayer == (int)PlayerSelected.WMP)
                                     {
                                         tmpMusicAlbum[index].SetAlbumInfo(tmpATp,
                                             tmpAUri,
@@ -759,7 +759,7 @@ namespace MusicGadget
                                             lPlayLists[index].AlbumGUID,
                                             /*ClosePortal || OpenPortal*/bPortalMode);
                                     }
-                                    else if (iNowPlayer == 1)
+                                    else if (iNowPlayer == (int)PlayerSelected.iTunes)
                                     {
                                         tmpMusicAlbum[index].SetAlbumInfo(tmpATp,
                                             tmpAUri,

@@ -41,7 +41,7 @@ namespace MusicGadget
         {
             try
             {
-                if (iNowPlayer == 0)//0 為Object Album
+                if (iNowPlayer == (int)PlayerSelected.WMP)//0 為Object Album
                 {
                     if ((((AlbumControlLibrary.MusicAlbum)sender).AlbumInfo.AlbumGUID == xCurrentGUID))
                     {
@@ -257,7 +257,7 @@ namespace MusicGadget
                                     }
 
                                     //增加了Album飛出portal
-                                    if (iCurrentStatus == 0 && !bPortalMode)
+                                    if (iCurrentStatus == (int)AlbumControlLibrary.AlbumipControlStatus.PlayerPause && !bPortalMode)
                                     {
                                         // Edges of the parent canvas, in this control's unscaled
                                         // coordinates. With parent width 1920, control left 1500,
@@ -297,7 +297,7 @@ namespace MusicGadget
                                         || (Math.Abs(Canvas.GetTop(xMusicAlbum[arrayCount])
                                         - xAlbumSettingArray[arrayCount].targetY) >= jumpValue))
                                     {
-                                        if (iCurrentStatus == 0)
+                                        if (iCurrentStatus == (int)AlbumControlLibrary.AlbumipControlStatus.PlayerPause)
                                         {
                                             // Each tick turns the album by 20 * 0.95^p degrees,
                                             // with p starting at 1 and rising by one per tick: 19,
@@ -559,7 +559,7 @@ namespace MusicGadget
                 //bIsPlayingDropOneSong filter out Playing Iner Media file or not 
                 //preMenuItemName 0 = Own Folder, 1 = iTuenes, 2 = WMP
                 //bAlreadySetMode double protect and make sure only set  time RepeateMedeOne
-                if (this.bIsPlayingDropOneSong && this.bAlreadySetMode == false && this.preMenuItemName == 1 && IRemotingClient.sCurrentPlayState() == "Playing")
+                if (this.bIsPlayingDropOneSong && this.bAlreadySetMode == false && this.preMenuItemName == (int)PlayerSelected.iTunes && IRemotingClient.sCurrentPlayState() == "Playing")
                 {
                     //When Set two time it will cause repeat change too fast can't update to list and menu
                     IRemotingClient.SetRepeatModeOne();
@@ -705,7 +705,7 @@ namespace MusicGadget
                 {
                     // Status 0 selects the turning direction and the edge mirroring used by the
                     // fly animation.
-                    iCurrentStatus = 0;
+                    iCurrentStatus = (int)AlbumControlLibrary.AlbumipControlStatus.PlayerPause;
                     // Resets the power factor so the spin starts again at 19 degrees per tick.
                     this.ResetAlbumPowerFactor();
 
@@ -761,7 +761,7 @@ namespace MusicGadget
                 //iOwnerFolder = 0, iiTunes = 1, iWMP = 2
                 if (inMusicAlbum.AlbumInfo.AlbumID != 2)
                 {
-                    if (this.preMenuItemName == 0)
+                    if (this.preMenuItemName == (int)PlayerSelected.WMP)
                     {
                         bGetDrop = false;
                         this.IRemotingClient.ChangeCurrentPlayList(inMusicAlbum.AlbumInfo.AlbumText);
@@ -770,7 +770,7 @@ namespace MusicGadget
                         this.bCurrentAlbumHadBeenDeleted = false;
                         this.bIsPlayingDropOneSong = false;
                     }
-                    else if (this.preMenuItemName == 1)
+                    else if (this.preMenuItemName == (int)PlayerSelected.iTunes)
                     {
                         bGetDrop = false;
                         this.IRemotingClient.ChangeiTunesPlaylist(inMusicAlbum.AlbumInfo.SourceID,

@@ -77,7 +77,7 @@ namespace MusicGadget
                                 return;
                             }                            
                         }
-                        else if (iNowPlayer == 0 && !bIsPlayingDropOneSong && IRemotingClient.sGetCurrentGUID() == xMusicAlbum[i].AlbumInfo.AlbumGUID && xMusicAlbum[i].AlbumInfo.AlbumID == 1)
+                        else if (iNowPlayer == (int)PlayerSelected.WMP && !bIsPlayingDropOneSong && IRemotingClient.sGetCurrentGUID() == xMusicAlbum[i].AlbumInfo.AlbumGUID && xMusicAlbum[i].AlbumInfo.AlbumID == 1)
                         {
                             CleanAlbumSelect();
                             xMusicAlbum[i].IsSelected = true;
@@ -251,7 +251,7 @@ namespace MusicGadget
                     {
                         // iCurrentStatus is 1 when albums fade out and 0 when they fade in (see
                         // btnLunch_MouseUp). It is set before the timer starts.
-                        iCurrentStatus = 1;
+                        iCurrentStatus = (int)AlbumipControlStatus.PlayerPlaying;
                         ResetAlbumPowerFactor();//作用
                         dispatcherTimer.Start(); //啟動 計時 做專輯fade 動作                    
                         AlbumFadeOut();
@@ -296,9 +296,9 @@ namespace MusicGadget
 
                         // Albums fade in only if they are hidden and iPlayerStatus is 0. The first
                         // time in portal mode, the status is still reset but no fade starts.
-                        if (!bAlbumIsFadIn && iPlayerStatus == 0)
+                        if (!bAlbumIsFadIn && iPlayerStatus == (int)AlbumipControlStatus.PlayerPause)
                         {
-                            iCurrentStatus = 0;
+                            iCurrentStatus = (int)AlbumipControlStatus.PlayerPause;
                             ResetAlbumPowerFactor();
                             if (!bIsFirstTimeInPortal)
                             {
@@ -510,7 +510,7 @@ namespace MusicGadget
                     for (int i = 0; i < xMusicAlbum.Length; i++)
                     {
                         //先判斷是不是itunes，是則區分目前選單是顯示current list，還是spotlight
-                        if (iNowPlayer == 1)//itunes
+                        if (iNowPlayer == (int)PlayerSelected.iTunes)//itunes
                         {
                             //如果播放的歌單跟專輯一樣，目前選單就只會顯示這個專輯
                             if (IRemotingClient.sCurrentListName() == xMusicAlbum[i].AlbumInfo.AlbumText)
@@ -530,7 +530,7 @@ namespace MusicGadget
                             }
                         }
                         //media player跟itunes一樣,不一樣的話顯示spotlight專輯
-                        else if (iNowPlayer == 0)
+                        else if (iNowPlayer == (int)PlayerSelected.WMP)
                         {
                             
                             //當播放的歌曲 (iNowPlay == 0 && !bIsPlayingDropOneSong)且guid一樣的時候
@@ -997,11 +997,11 @@ namespace MusicGadget
                     }
                     // The playlist album is filled in by the player that preMenuItemName names.
                     // Only iTunes passes source, playlist and track IDs. WMP passes zeros.
-                    if (preMenuItemName == 0)//MediaPlayer
+                    if (preMenuItemName == (int)PlayerSelected.WMP)//MediaPlayer
                     {
                         xMusicAlbum[i].SetAlbumInfo(AlbumType, AlbumUri, lPlayLists[i].AlbumName, lPlayLists[i].AlbumId, 0, 0, 0, 0, this, lPlayLists[i].AlbumGUID,bPortalMode);
                     }
-                    else if (preMenuItemName == 1)//iTunes
+                    else if (preMenuItemName == (int)PlayerSelected.iTunes)//iTunes
                     {
                         xMusicAlbum[i].SetAlbumInfo(AlbumType, AlbumUri, lPlayLists[i].AlbumName, lPlayLists[i].AlbumId, lPlayLists[i].sourceID, lPlayLists[i].playlistID, lPlayLists[i].trackID, lPlayLists[i].trackdatabaseID, this, lPlayLists[i].AlbumGUID,bPortalMode);
                     }
@@ -1155,7 +1155,7 @@ namespace MusicGadget
 
 
                 //查詢不到則資料給library觸發buildAlbum
-                if (preMenuItemName == 1 && !bFound && IRemotingClient.sCurrentPlayState() == "Playing")
+                if (preMenuItemName == (int)PlayerSelected.iTunes && !bFound && IRemotingClient.sCurrentPlayState() == "Playing")
                 {
                     if (iNumAlbumOutside + 1 <= 15)
                     {
@@ -1195,7 +1195,7 @@ namespace MusicGadget
                 }
 
                 //iTunes播放中，讓最小化視窗出來
-                if (iNowPlayer == 1 && IRemotingClient.sCurrentPlayState() == "Playing")
+                if (iNowPlayer == (int)PlayerSelected.iTunes && IRemotingClient.sCurrentPlayState() == "Playing")
                 {
                     selectBar.ShowiTunesWindowMin();
                 }
@@ -1268,7 +1268,7 @@ namespace MusicGadget
                     RemoveAllAlbum();//清除全部專輯
                     lAlbumList.Clear();//List cleared
                     ReadAlbumInfo(iPlayerSelectedInfo);//讀取專輯資訊
-                    if (iNowPlayer == 0)//mediaplayer
+                    if (iNowPlayer == (int)PlayerSelected.WMP)//mediaplayer
                     {
                         xImagePool.xNowSelectPlayer = PlayerSelected.WMP;
                     }

@@ -730,7 +730,7 @@ namespace MusicGadget
 
                          // Playlist file types are accepted only when iNowPlayer is 0. The
                          // extension is padded the same way as in IsSupportedExtension.
-                         if (IRemotingClient.sMediaType().IndexOf(ext) > -1 || ((iNowPlayer == 0) && (IRemotingClient.sMediaPlayListType().IndexOf(ext) > -1)))
+                         if (IRemotingClient.sMediaType().IndexOf(ext) > -1 || ((iNowPlayer == (int)PlayerSelected.WMP) && (IRemotingClient.sMediaPlayListType().IndexOf(ext) > -1)))
                          {
                              // Only a drop of exactly one file plays it at once. That file is not
                              // added to lGetDropSongList, so the Count == 1 branch further down is

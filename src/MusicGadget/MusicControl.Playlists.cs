@@ -112,7 +112,7 @@ namespace MusicGadget
                         System.Threading.Thread.Sleep(100);
                     }
                     // 0 maps to WMP, and any other value maps to iTunes.
-                    if (iNowPlayer == 0)
+                    if (iNowPlayer == (int)PlayerSelected.WMP)
                     {
                         xImagePool.xNowSelectPlayer = PlayerSelected.WMP;
                     }
@@ -162,7 +162,7 @@ namespace MusicGadget
                     // starts.
                     if (bAlbumIsFadIn == false)
                     {
-                        iCurrentStatus = 0;
+                        iCurrentStatus = (int)AlbumControlLibrary.AlbumipControlStatus.PlayerPause;
                         ResetAlbumPowerFactor();
                         dispatcherTimer.Start();
                         AlbumFadeIn();
@@ -217,7 +217,7 @@ namespace MusicGadget
                 // 0 is WMP, where saved settings match by AlbumGUID; 1 is iTunes, where they match
                 // by source, playlist, track database and track IDs. Any other value leaves the
                 // bar cleared and the array full of nulls.
-                if (preMenuItemName == 0)
+                if (preMenuItemName == (int)PlayerSelected.WMP)
                 {
                     for (int i = 0; i < lPlayLists.Count; i++)
                     {
@@ -277,7 +277,7 @@ namespace MusicGadget
                     }
                     selectBar.SetSelectImg(preMenuItemName);
                 }
-                else if (preMenuItemName == 1)
+                else if (preMenuItemName == (int)PlayerSelected.iTunes)
                 {
                     for (int i = 0; i < lPlayLists.Count; i++)
                     {
@@ -423,7 +423,7 @@ namespace MusicGadget
                     if (sender.AlbumInfo.AlbumID != 2)  //非刪除的專輯
                     {   
                         // WMP switches playlist by name, while iTunes needs the four IDs.
-                        if (preMenuItemName == 0)
+                        if (preMenuItemName == (int)PlayerSelected.WMP)
                         {
                             bGetDrop = false;
                             IRemotingClient.ChangeCurrentPlayList(sender.AlbumInfo.AlbumText); //Name
@@ -432,7 +432,7 @@ namespace MusicGadget
                             bCurrentAlbumHadBeenDeleted = false;
                             bIsPlayingDropOneSong = false;
                         }
-                        else if (preMenuItemName == 1)
+                        else if (preMenuItemName == (int)PlayerSelected.iTunes)
                         {
                             bGetDrop = false;
                             IRemotingClient.ChangeiTunesPlaylist(sender.AlbumInfo.SourceID,
@@ -448,7 +448,7 @@ namespace MusicGadget
                     else //刪除的專輯
                     {
                         IRemotingClient.Pause();
-                        if (iNowPlayer == 0)
+                        if (iNowPlayer == (int)PlayerSelected.WMP)
                         {
                             if (sender.AlbumInfo.AlbumGUID == xCurrentGUID)
                             {
@@ -535,7 +535,7 @@ namespace MusicGadget
                             System.Uri uri = xMusicAlbum[i].AlbumInfo.AlbumUri;
                             if (uri == null || type == AlbumControlLibrary.MusicAlbumType.Local)
                                 uri = new Uri("cdrom.png", UriKind.RelativeOrAbsolute);
-                            if (preMenuItemName == 0)
+                            if (preMenuItemName == (int)PlayerSelected.WMP)
                             {
                                 xMusicAlbum[i].SetAlbumInfo(type,
                                                             uri,
@@ -549,7 +549,7 @@ namespace MusicGadget
                                                             xMusicAlbum[i].AlbumInfo.AlbumGUID,
                                                             bPortalMode);
                             }
-                            else if (preMenuItemName == 1)
+                            else if (preMenuItemName == (int)PlayerSelected.iTunes)
                             {
                                 xMusicAlbum[i].SetAlbumInfo(type,
                                                             uri,
@@ -574,7 +574,7 @@ namespace MusicGadget
                                 xCurrentGUID = xMusicAlbum[i].AlbumInfo.AlbumGUID;
                                 IRemotingClient.sSetCurrentGUID(xCurrentGUID);
                             }
-                            if (iNowPlayer == 0)
+                            if (iNowPlayer == (int)PlayerSelected.WMP)
                             {
                                 if (bIsPlayingDropOneSong == false)
                                 {
@@ -632,7 +632,7 @@ namespace MusicGadget
                                 xAlbumSettingArray[i].targetX = xAlbumSettingArray[i].outX;
                                 xAlbumSettingArray[i].targetY = xAlbumSettingArray[i].outY;
 
-                                if (preMenuItemName == 0)
+                                if (preMenuItemName == (int)PlayerSelected.WMP)
                                 {
                                     bGetDrop = false;
                                     IRemotingClient.ChangeCurrentPlayList(((AlbumControlLibrary.MusicAlbum)sender).AlbumInfo.AlbumText); //Name
@@ -641,7 +641,7 @@ namespace MusicGadget
                                     bCurrentAlbumHadBeenDeleted = false;
                                     bIsPlayingDropOneSong = false;
                                 }
-                                else if (preMenuItemName == 1)
+                                else if (preMenuItemName == (int)PlayerSelected.iTunes)
                                 {
                                     bGetDrop = false;
                                     IRemotingClient.ChangeiTunesPlaylist(((AlbumControlLibrary.MusicAlbum)sender).AlbumInfo.SourceID,
@@ -699,7 +699,7 @@ namespace MusicGadget
                 IRemotingClient.GetConnectCount(ref iIRemotingClientCount);
                 if (selectPlayer == 0) //WMP
                 {
-                    preMenuItemName = 0;
+                    preMenuItemName = (int)PlayerSelected.WMP;
                     if (IRemotingClient != null) 
                     {
                         this.UpdataeUI(IRemotingClient.sCurrentPlayState());
@@ -707,7 +707,7 @@ namespace MusicGadget
                     // Albums already shown fade out with status 1 before the player changes.
                     if (bAlbumIsFadIn == true)
                     {
-                        iCurrentStatus = 1;
+                        iCurrentStatus = (int)AlbumControlLibrary.AlbumipControlStatus.PlayerPlaying;
                         ResetAlbumPowerFactor();
                         dispatcherTimer.Start();
                         this.Dispatcher.Invoke(new FunctionDelegate(HiddenNotInSideAlbumsForItunesChangeToWMP));
@@ -733,7 +733,7 @@ namespace MusicGadget
                         IRemotingClient.Save(true, !bIsAlbumCannotBePlayed);
                     lAlbumList.Clear();
                     ReadAlbumInfo(0);
-                    iNowPlayer = 0;
+                    iNowPlayer = (int)PlayerSelected.WMP;
                     // The agent is paused only when at most one client is connected.
                     if (iIRemotingClientCount == 1 || iIRemotingClientCount == 0)
                         IRemotingClient.Pause();
@@ -745,14 +745,14 @@ namespace MusicGadget
                 }
                 else //itunes
                 {
-                    preMenuItemName = 1;
+                    preMenuItemName = (int)PlayerSelected.iTunes;
                     if (IRemotingClient != null) 
                     {
                         this.UpdataeUI(IRemotingClient.sCurrentPlayState());
                     }
                     if (bAlbumIsFadIn == true)
                     {
-                        iCurrentStatus = 1;
+                        iCurrentStatus = (int)AlbumControlLibrary.AlbumipControlStatus.PlayerPlaying;
                         ResetAlbumPowerFactor();
                         dispatcherTimer.Start();
                         this.Dispatcher.Invoke(new FunctionDelegate(HiddenNotInSideAlbumsForItunesChangeToWMP));
@@ -775,7 +775,7 @@ namespace MusicGadget
                             IRemotingClient.Save(true, !bIsAlbumCannotBePlayed);
                     lAlbumList.Clear();
                     ReadAlbumInfo(1);
-                    iNowPlayer = 1;
+                    iNowPlayer = (int)PlayerSelected.iTunes;
                     ChangePlayerImageAndSongText();
                     IRemotingClient.SetWMPCurrentVolume(iVolume);
                     UpdateNowTimeProgress();
@@ -813,7 +813,7 @@ namespace MusicGadget
                                     xCurrentGUID = xMusicAlbum[i].AlbumInfo.AlbumGUID;
                                     IRemotingClient.sSetCurrentGUID(xCurrentGUID);
                                 }
-                                if (iNowPlayer == 0)
+                                if (iNowPlayer == (int)PlayerSelected.WMP)
                                 {
                                     if (bIsPlayingDropOneSong == false)
                                     {
@@ -833,9 +833,9 @@ namespace MusicGadget
                 };
                 this.Dispatcher.BeginInvoke(ts);
                 //display the notify message box...or not
-                if (iNowPlayer == 1)
+                if (iNowPlayer == (int)PlayerSelected.iTunes)
                     selectBar.ShowiTunesWindowMin();
-                if (iNowPlayer == 0)
+                if (iNowPlayer == (int)PlayerSelected.WMP)
                 {
                     IRemotingClient.GetConnectCount(ref iIRemotingClientCount);
                     if (iIRemotingClientCount == 1 || iIRemotingClientCount == 0)
@@ -848,7 +848,7 @@ namespace MusicGadget
                 // In portal mode the albums are not faded back in here.
                 if (bPortalMode == false)
                 {
-                    iCurrentStatus = 0;
+                    iCurrentStatus = (int)AlbumControlLibrary.AlbumipControlStatus.PlayerPause;
                     ResetAlbumPowerFactor();
                     dispatcherTimer.Start();
                     AlbumFadeIn();

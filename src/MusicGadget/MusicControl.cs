@@ -68,7 +68,7 @@ namespace MusicGadget
 
         public bool bDisableMouseMove = false;
 
-        int iPlayerStatus = 1;
+        int iPlayerStatus = (int)AlbumipControlStatus.PlayerPlaying;
 
         MusicSet xMusicControl = new MusicSet();
 
