@@ -791,39 +791,39 @@ namespace MusicGadget
                 if (item.sourceURL == xGUID)
                 {
                     AlbumListChangeInfo  hadChanged = lListInfo[xClassIndex].GetChangeInfo(item);
-                    MusicAlbumSettingInfo xMusicAlbum = new MusicAlbumSettingInfo();
-                    xMusicAlbum.inGUID = lListInfo[xClassIndex].GUID;
-                    xMusicAlbum.inAlbumText = inMusicAlbum.AlbumInfo.AlbumText;
-                    xMusicAlbum.inAlbumUri = inMusicAlbum.AlbumInfo.AlbumUri;
-                    xMusicAlbum.inMusicAlbumType = inMusicAlbum.AlbumInfo.AlbumType;
-                    xMusicAlbum.AlbumID = inMusicAlbum.AlbumInfo.AlbumID;
+                    MusicAlbumSettingInfo xAlbumSettingInfo = new MusicAlbumSettingInfo();
+                    xAlbumSettingInfo.inGUID = lListInfo[xClassIndex].GUID;
+                    xAlbumSettingInfo.inAlbumText = inMusicAlbum.AlbumInfo.AlbumText;
+                    xAlbumSettingInfo.inAlbumUri = inMusicAlbum.AlbumInfo.AlbumUri;
+                    xAlbumSettingInfo.inMusicAlbumType = inMusicAlbum.AlbumInfo.AlbumType;
+                    xAlbumSettingInfo.AlbumID = inMusicAlbum.AlbumInfo.AlbumID;
 
                     switch (hadChanged)
                     {
                         case AlbumListChangeInfo.AlbumArtDeleted:
-                            xMusicAlbum.inAlbumUri = null;
+                            xAlbumSettingInfo.inAlbumUri = null;
                             break;
                         case AlbumListChangeInfo.NameChanged:
-                            xMusicAlbum.inAlbumText = item.name;
+                            xAlbumSettingInfo.inAlbumText = item.name;
                             break;
                         default:
                             break;
                     }
                     // A list named "25 Most Played" is always typed most_played. Any other list
                     // without art is switched off.
-                    if (xMusicAlbum.inAlbumText == "25 Most Played")
+                    if (xAlbumSettingInfo.inAlbumText == "25 Most Played")
                     {
-                        xMusicAlbum.inMusicAlbumType = MusicAlbumType.most_played;
+                        xAlbumSettingInfo.inMusicAlbumType = MusicAlbumType.most_played;
                     }
                     else
                     {
-                        if (xMusicAlbum.inAlbumText != "25 Most Played")
-                            if (xMusicAlbum.inAlbumUri == null)
-                                xMusicAlbum.inMusicAlbumType = MusicAlbumType.off;
+                        if (xAlbumSettingInfo.inAlbumText != "25 Most Played")
+                            if (xAlbumSettingInfo.inAlbumUri == null)
+                                xAlbumSettingInfo.inMusicAlbumType = MusicAlbumType.off;
                     }
 
-                    MusicAlbumType musicType = xMusicAlbum.inMusicAlbumType;
-                    Uri musicUri = xMusicAlbum.inAlbumUri;
+                    MusicAlbumType musicType = xAlbumSettingInfo.inMusicAlbumType;
+                    Uri musicUri = xAlbumSettingInfo.inAlbumUri;
 
                     // Albums that are switched off or have no art are shown with the placeholder
                     // image.
@@ -833,7 +833,7 @@ namespace MusicGadget
                     }
 
                     inMusicAlbum.SetAlbumInfo(musicType
-                       , musicUri, xMusicAlbum.inAlbumText, xMusicAlbum.AlbumID, 0, 0, 0, 0, xUseControl, xMusicAlbum.inGUID, bPortalMode);
+                       , musicUri, xAlbumSettingInfo.inAlbumText, xAlbumSettingInfo.AlbumID, 0, 0, 0, 0, xUseControl, xAlbumSettingInfo.inGUID, bPortalMode);
 
                     return;
                 }

@@ -635,7 +635,7 @@ namespace MusicGadget
         {
             try
             {
-                DropSongListUnit add = new DropSongListUnit();
+                DropSongListUnit xDropSong = new DropSongListUnit();
                 string ext;
 
                 ext = Path.GetExtension(path).ToLower(); //取得檔名的副檔名，在轉為小寫
@@ -645,9 +645,9 @@ namespace MusicGadget
 
                 if (IRemotingClient.sMediaType().IndexOf(ext) > -1)
                 {
-                    add.SongName = Path.GetFileNameWithoutExtension(path);
-                    add.SongPath = path;
-                    lGetDropSongList.Add(add);
+                    xDropSong.SongName = Path.GetFileNameWithoutExtension(path);
+                    xDropSong.SongPath = path;
+                    lGetDropSongList.Add(xDropSong);
                     bPlaylistResult = true;
 
                     return true;
